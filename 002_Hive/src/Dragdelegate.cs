@@ -1,0 +1,5 @@
+using UnityEngine;
+using Hive;
+using TouchScript.Gestures;
+
+public delegate void DragHandler(Figure sender, TransformGesture gesture);

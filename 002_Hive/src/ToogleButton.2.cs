@@ -1,0 +1,4 @@
+using UnityEngine;
+using Tween;
+
+public delegate void ToogleButtonHandler (ToogleButton sender, bool isChecked);
