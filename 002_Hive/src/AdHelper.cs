@@ -100,7 +100,7 @@ public static class AdHelper
 		});
   }
 
-  public static void ShowSkippableVideo(System.Action<bool> callback)
+  public static void ShowSkippableVideo(System.Action<bool> callback = null)
   {
     if (!HasSkippableVideo)
     {

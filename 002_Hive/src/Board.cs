@@ -91,7 +91,7 @@ public class Board : MonoBehaviour, IBinarySerializable
 		return n / 100;
 	}
 
-	public void LockCells(List<Point2> coords)
+	public void LockCells(List<Point2> coords = null)
 	{
 		if (_lockedCells != null)
 		{

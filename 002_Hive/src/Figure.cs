@@ -196,7 +196,7 @@ public class Figure : MonoBehaviour, IBinarySerializable
 		// A running turn is stopped first; the new target comes from _currentAngle, not from the
 		// current transform.
 		if (_rotationTween != null)
-			StopTween(_rotationTween);
+			this.StopTween(_rotationTween);
 
 		RotateMatrix(multiplication);
 
@@ -218,7 +218,7 @@ public class Figure : MonoBehaviour, IBinarySerializable
 				MarkBlocksInAction(false);
 			}));
 
-			RunTween(_rotationTween);
+			this.RunTween(_rotationTween);
 			MarkBlocksInAction();
 		}
 		else
@@ -304,7 +304,7 @@ public class Figure : MonoBehaviour, IBinarySerializable
 	public void MoveToTheLine(Vector3 pos)
 	{
 		if (_positionTween != null)
-			StopTween(_positionTween);
+			this.StopTween(_positionTween);
 
 		var npos = pos;
 		// The tween heads for pos shifted by -10 on z and scales back to 1; the final action snaps
@@ -316,7 +316,7 @@ public class Figure : MonoBehaviour, IBinarySerializable
 			transform.localPosition = pos;
 		}));
 
-		RunTween(_positionTween);
+		this.RunTween(_positionTween);
 	}
 
 	public void StopMoveActions()
@@ -325,13 +325,13 @@ public class Figure : MonoBehaviour, IBinarySerializable
 		// unmarked here.
 		if (_positionTween != null)
 		{
-			StopTween(_positionTween);
+			this.StopTween(_positionTween);
 			_positionTween = null;
 		}
 
 		if (_rotationTween != null)
 		{
-			StopTween(_rotationTween);
+			this.StopTween(_rotationTween);
 			_rotationTween = null;
 
 			MarkBlocksInAction(false);

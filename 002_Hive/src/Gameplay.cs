@@ -19,7 +19,7 @@ public class Gameplay : SceneScreen, IBinarySerializable
     [Header("UI")]
     public RectTransform            Panel;
     public Button                   MenuButton;
-    public IconCounter              TurnsCounter;
+    public ValueCounter             TurnsCounter;
     public List<TargetView>         TargetsView;
     public TextLabel                LevelLabel;
 
@@ -296,7 +296,7 @@ public class Gameplay : SceneScreen, IBinarySerializable
                                                     RoundUpSplash splash = Help.GetRootComponent<RoundUpSplash>(scene);
                                                     if (splash != null)
                                                     {
-                                                        RunTween(new Sequence(
+                                                        this.RunTween(new Sequence(
                                                             new Delay(1),
                                                             new InvokeAction(() =>
                                                             {
@@ -308,7 +308,7 @@ public class Gameplay : SceneScreen, IBinarySerializable
 
                                                 // Hold the splash 1 second normally, or 3 seconds
                                                 // when a medal is shown so the player can read it.
-                                                RunTween(new Sequence(
+                                                this.RunTween(new Sequence(
                                                     new Delay(newMedal < 0 ? 1 : 3),
                                                     new InvokeAction(() =>
                                                     {

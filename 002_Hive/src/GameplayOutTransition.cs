@@ -12,6 +12,12 @@ public class GameplayOutTransition : AnimationOutTransition
 
     }
 
+    public GameplayOutTransition(Gameplay gameplay, object data = null, string clipName = "AnimationOut", SceneLoadedHandler onCompleted = null)
+        : base(gameplay.gameObject.scene, data, clipName, onCompleted)
+    {
+        _gameplay = gameplay;
+    }
+
     #endregion
 
     #region SceneTransition

@@ -126,7 +126,7 @@ public class OptionsDialog : Dialog
 
       // Each refresh picks one of two apps with even odds. Both promo buttons open the link for
       // this pick.
-      _crossPromo = ( Help.Random.NextDouble() < 0.5 ) ? PromoAds.App.Hexx : PromoAds.App.Hexy;
+      _crossPromo = ( Help.Random.NextDouble() < 0.5 ) ? PromoAds.App.Color6 : PromoAds.App.Hexy;
 
       if (_crossPromo == PromoAds.App.Hexy)
       {

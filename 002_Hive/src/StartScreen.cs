@@ -44,7 +44,7 @@ public class StartScreen : SceneScreen
     /// <summary>
     /// CrossPromo.
     /// </summary>
-    public IconButton PromoButton;
+    public IconClickButton PromoButton;
 
     /// <summary>
     /// Cross promo link.
@@ -174,7 +174,7 @@ public class StartScreen : SceneScreen
         if (Player.Instance.IsNoAdsPurchased == false) {
 
             //Choose new cross-promo link
-            _crossPromo = Help.Random.NextDouble() < 0.5 ? PromoAds.App.Hexy : PromoAds.App._10x10;
+            _crossPromo = Help.Random.NextDouble() < 0.5 ? PromoAds.App.Hexy : PromoAds.App.Color6;
 
             //Cross-promo button
             if (_crossPromo == PromoAds.App.Hexy)

@@ -1,0 +1,216 @@
+// Stand-in for Unity's UnityEngine.SceneManagement (Scene, SceneManager, LoadSceneMode): scenes built at once by their registered builders, loaded additively and unloaded.
+namespace UnityEngine.SceneManagement
+{
+    using System;
+    using System.Collections.Generic;
+
+    public enum LoadSceneMode
+    {
+        Single = 0,
+        Additive = 1
+    }
+
+    /// <summary>A handle to a scene; default(Scene) is invalid.</summary>
+    public struct Scene : IEquatable<Scene>
+    {
+        private readonly int _handle;
+
+        internal Scene(int handle)
+        {
+            _handle = handle;
+        }
+
+        private SceneData Data
+        {
+            get => Engine.GetScene(_handle);
+        }
+
+        public int handle
+        {
+            get => _handle;
+        }
+
+        public string name
+        {
+            get
+            {
+                SceneData data = Data;
+                return data != null ? data.name : null;
+            }
+        }
+
+        public bool isLoaded
+        {
+            get
+            {
+                SceneData data = Data;
+                return data != null && data.loaded;
+            }
+        }
+
+        /// <summary>True while the scene is loaded.</summary>
+        public bool IsValid()
+        {
+            return isLoaded;
+        }
+
+        public int rootCount
+        {
+            get => GetRootGameObjects().Length;
+        }
+
+        /// <summary>The root objects in creation order; empty when the scene is not loaded.</summary>
+        public GameObject[] GetRootGameObjects()
+        {
+            SceneData data = Data;
+            return data != null && data.loaded ? data.Roots() : new GameObject[0];
+        }
+
+        public static bool operator ==(Scene a, Scene b)
+        {
+            return a._handle == b._handle;
+        }
+
+        public static bool operator !=(Scene a, Scene b)
+        {
+            return a._handle != b._handle;
+        }
+
+        public bool Equals(Scene other)
+        {
+            return _handle == other._handle;
+        }
+
+        public override bool Equals(object other)
+        {
+            return other is Scene && Equals((Scene)other);
+        }
+
+        public override int GetHashCode()
+        {
+            return _handle;
+        }
+
+        public override string ToString()
+        {
+            return name ?? "(invalid scene)";
+        }
+    }
+
+    /// <summary>Returned by UnloadSceneAsync; the unload has been done by the time the caller sees it.</summary>
+    public class AsyncOperation : YieldInstruction
+    {
+        public bool isDone
+        {
+            get => true;
+        }
+
+        public float progress
+        {
+            get => 1f;
+        }
+    }
+
+    public static class SceneManager
+    {
+        /// <summary>Raised after the scene is built and its objects are awake.</summary>
+        public static event Action<Scene, LoadSceneMode> sceneLoaded;
+
+        /// <summary>Raised at the end of the frame, after the scene's roots are destroyed.</summary>
+        public static event Action<Scene> sceneUnloaded;
+
+        public static int sceneCount
+        {
+            get => Engine._loaded.Count;
+        }
+
+        /// <summary>Builds the scene at once with its registered builder. Single unloads the other scenes first.</summary>
+        public static Scene LoadScene(string sceneName, LoadSceneMode mode)
+        {
+            return Engine.LoadScene(sceneName, mode);
+        }
+
+        public static Scene LoadScene(string sceneName)
+        {
+            return Engine.LoadScene(sceneName, LoadSceneMode.Single);
+        }
+
+        /// <summary>The scene stops being loaded at once; its roots are destroyed at the end of the frame.</summary>
+        public static AsyncOperation UnloadSceneAsync(Scene scene)
+        {
+            return Engine.UnloadScene(Engine.GetScene(scene.handle)) ? new AsyncOperation() : null;
+        }
+
+        public static bool UnloadScene(Scene scene)
+        {
+            return Engine.UnloadScene(Engine.GetScene(scene.handle));
+        }
+
+        /// <summary>The first loaded scene of that name; an invalid Scene when none.</summary>
+        public static Scene GetSceneByName(string name)
+        {
+            foreach (SceneData data in Engine._loaded)
+            {
+                if (data.name == name)
+                {
+                    return new Scene(data.handle);
+                }
+            }
+            return default(Scene);
+        }
+
+        public static Scene GetActiveScene()
+        {
+            return Engine._active != null ? new Scene(Engine._active.handle) : default(Scene);
+        }
+
+        public static Scene GetSceneAt(int index)
+        {
+            if (index < 0 || index >= Engine._loaded.Count)
+            {
+                throw new ArgumentException("Index out of range");
+            }
+            return new Scene(Engine._loaded[index].handle);
+        }
+
+        internal static void RaiseSceneLoaded(Scene scene, LoadSceneMode mode)
+        {
+            Action<Scene, LoadSceneMode> handler = sceneLoaded;
+            if (handler == null)
+            {
+                return;
+            }
+            foreach (Action<Scene, LoadSceneMode> h in handler.GetInvocationList())
+            {
+                try
+                {
+                    h(scene, mode);
+                }
+                catch (Exception e)
+                {
+                    Engine.ReportException(e);
+                }
+            }
+        }
+
+        internal static void RaiseSceneUnloaded(Scene scene)
+        {
+            Action<Scene> handler = sceneUnloaded;
+            if (handler == null)
+            {
+                return;
+            }
+            foreach (Action<Scene> h in handler.GetInvocationList())
+            {
+                try
+                {
+                    h(scene);
+                }
+                catch (Exception e)
+                {
+                    Engine.ReportException(e);
+                }
+            }
+        }
+    }
+}
