@@ -44,16 +44,41 @@ public sealed class World : IDisposable
             Program.Execute(command);
     }
 
+    /// <summary>
+    /// Saves a profile through the player's own code, as an earlier run of the game would.
+    /// </summary>
+    public void SaveProfile(int level, bool tutorial = false, bool music = true)
+    {
+        Player player = Player.Instance;
+        player.Load();
+        player.Level = level;
+        player.MainTutorial = tutorial;
+        player.MusicEnabled = music;
+        player.Save(true);
+        Player.Instance = null;
+    }
+
+    public static T Find<T>() where T : UnityEngine.Object
+    {
+        return UnityEngine.Object.FindObjectOfType<T>();
+    }
+
     public bool Logged(string text)
     {
         return Log.Exists(line => line.Contains(text));
     }
 
+    /// <summary>
+    /// Fails the test when the game threw anywhere.
+    /// </summary>
     public void Dispose()
     {
+        int exceptions = Engine.ExceptionCount;
         Application.logMessageReceived -= OnLog;
         Engine.Reset();
         Directory.Delete(Engine.DataPath, true);
+        if (exceptions > 0)
+            throw new Xunit.Sdk.XunitException(string.Join("\n", Log.FindAll(line => line.StartsWith("EXCEPTION"))));
     }
 
     private void OnLog(string condition, string stackTrace, LogType type)

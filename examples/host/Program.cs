@@ -79,25 +79,14 @@ public static class Program
                 break;
             case "tap":
                 GameObject target = Find(words[1]);
-                if (target != null && !TouchManager.Tap(target))
-                    Console.WriteLine("Nothing to tap on " + target.name);
-                Engine.Advance(0.1f);
+                if (target != null)
+                    Tap(target);
                 break;
             case "drag":
                 GameObject dragged = Find(words[1]);
                 var point = new Vector2(float.Parse(words[2], CultureInfo.InvariantCulture), float.Parse(words[3], CultureInfo.InvariantCulture));
-                if (dragged == null)
-                    break;
-                if (!TouchManager.BeginDrag(dragged, Game.Instance.WorldCamera.WorldToScreenPoint(dragged.transform.position)))
-                {
-                    Console.WriteLine("Nothing to drag on " + dragged.name);
-                    break;
-                }
-                Engine.Frame();
-                TouchManager.MoveDrag(point);
-                Engine.Frame();
-                TouchManager.EndDrag();
-                Engine.Advance(0.1f);
+                if (dragged != null)
+                    Drag(dragged, point);
                 break;
             case "back":
                 Engine.PressBack();
@@ -131,6 +120,34 @@ public static class Program
         }
 
         return true;
+    }
+
+    /// <summary>
+    /// A tap on the object, then a tenth of a second.
+    /// </summary>
+    public static void Tap(GameObject target)
+    {
+        if (!TouchManager.Tap(target))
+            Console.WriteLine("Nothing to tap on " + target.name);
+        Engine.Advance(0.1f);
+    }
+
+    /// <summary>
+    /// The finger takes the object where it is and moves to the screen point, a frame a step.
+    /// </summary>
+    public static void Drag(GameObject dragged, Vector2 point)
+    {
+        if (!TouchManager.BeginDrag(dragged, Game.Instance.WorldCamera.WorldToScreenPoint(dragged.transform.position)))
+        {
+            Console.WriteLine("Nothing to drag on " + dragged.name);
+            return;
+        }
+
+        Engine.Frame();
+        TouchManager.MoveDrag(point);
+        Engine.Frame();
+        TouchManager.EndDrag();
+        Engine.Advance(0.1f);
     }
 
     /// <summary>

@@ -1,0 +1,126 @@
+using UnityEngine;
+using Xunit;
+
+public class StartScreenTests
+{
+    [Fact]
+    public void StartLoadsTheProfileAndShowsTheStartScreen()
+    {
+        using (var world = new World())
+        {
+            world.SaveProfile(7, music: false);
+            world.Play();
+
+            Assert.True(SoundManager.Instance.MuteMusic);
+            Assert.False(SoundManager.Instance.MuteSfx);
+            Assert.False(world.Logged("Audio: play"));
+            Assert.True(world.Logged("Audio: sfx main_menu_appears"));
+            foreach (string service in new[] { "GameCenter: Start", "InAppPurchases: Start", "Tapdaq: Start", "Appodeal: Start", "AppsFlyer: Start", "GameAnalytics: Start" })
+                Assert.True(world.Logged(service), service);
+
+            var start = World.Find<StartScreen>();
+            Assert.Equal("7", ((TextLabel)start.TopScoreButton.Content).Text);
+            Assert.Equal("v 1.2", start.VersionText.Text);
+        }
+    }
+
+    [Fact]
+    public void ButtonsOfTheStartScreen()
+    {
+        using (var world = new World())
+        {
+            world.Play("tap LeadersButton", "tap RateButton", "tap PromoButton", "tap RemoveAdsButton", "wait 2");
+
+            Assert.True(world.Logged("GameCenter: ShowLeaderboards"));
+            Assert.True(world.Logged("Application.OpenURL: " + AppProfile.Instance.GetApplicationReviewPageUrl()));
+            var start = World.Find<StartScreen>();
+            string promo = start.PromoButton.Icon.CurrentSprite.name == "PromoIconHexy" ? PromoAds.App.Hexy.ToString() : PromoAds.App.Color6.ToString();
+            Assert.True(world.Logged("Application.OpenURL: https://play.google.com/store/apps/details?id=com.ixlaria." + promo.ToLowerInvariant()));
+            Assert.True(world.Logged("PurchaseProduct(com.example.puzzle.iap.noads) -> unpaid"));
+            Assert.False(Player.Instance.IsNoAdsPurchased);
+            Assert.True(start.RemoveAdsButton.gameObject.activeSelf);
+            Assert.Null(World.Find<CubesWaitScreen>());
+
+            // a title letter stays pressed until the top score is pressed
+            world.Run("tap TitleButton2", "tap TitleButton2");
+            Assert.True(start.TitleButtons[1].IsChecked);
+            world.Run("tap TopScoreButton");
+            Assert.False(start.TitleButtons[1].IsChecked);
+
+            world.Run("tap SettingsButton", "wait 1");
+            Assert.Equal("Options", World.Find<OptionsDialog>().Title.Text);
+            world.Run("tap CloseButton", "wait 1");
+            Assert.Null(World.Find<OptionsDialog>());
+
+            world.Run("back");
+            Assert.True(Application.QuitRequested);
+        }
+    }
+
+    [Fact]
+    public void PlayOpensTheGameplay()
+    {
+        using (var world = new World())
+        {
+            world.SaveProfile(2);
+            world.Play("tap PlayButton", "wait 2");
+
+            Assert.NotNull(World.Find<Gameplay>());
+            Assert.Null(World.Find<StartScreen>());
+            Assert.Equal(Level.Instance.GetTurnsForLevel(2), GameSession.Instance.Turns);
+        }
+    }
+
+    [Fact]
+    public void MedalsShowWhatWasEarned()
+    {
+        using (var world = new World())
+        {
+            world.SaveProfile(10);
+            world.Play("tap MedalsButton", "wait 1");
+
+            var medals = World.Find<MedalsScreen>();
+            Assert.True(World.Find<StartScreen>().IsHided);
+            Assert.Equal(12, medals.Medals.Count);
+            Assert.Equal("Medal3", medals.Medals[2].Medal.CurrentSprite.name);
+            Assert.Equal("Medal4Inactive", medals.Medals[3].Medal.CurrentSprite.name);
+
+            world.Run("tap Medal3", "wait 1");
+            Assert.Null(World.Find<MessageDialog>());
+            world.Run("tap Medal4", "wait 1");
+            Assert.Equal("Unlock level 15 to get this medal!", World.Find<MessageDialog>().Text.Text);
+            world.Run("tap Tap", "wait 1", "tap BackButton", "wait 1");
+
+            Assert.Null(World.Find<MedalsScreen>());
+            Assert.False(World.Find<StartScreen>().IsHided);
+
+            world.Run("tap MedalsButton", "wait 1", "back", "wait 1");
+            Assert.Null(World.Find<MedalsScreen>());
+        }
+    }
+
+    [Fact]
+    public void MessageDialogShowsItsTextAndClosesOnTap()
+    {
+        using (var world = new World())
+        {
+            world.Play();
+            string result = null;
+            DialogManager.Instance.OpenDialog(new DialogIntention<MessageInTransition, MessageOutTransition>("Message", "One\nTwo lines", (d, res) => result = res, "CANCELED"));
+            world.Run("wait 1");
+
+            var message = World.Find<MessageDialog>();
+            Assert.Equal("One\nTwo lines", message.Text.Text);
+            Assert.Equal(message.Text.Size.y + 160, message.Back.sizeDelta.y);
+            Assert.True(message.Text.Size.y > 0);
+
+            world.Run("tap Tap", "wait 1");
+            Assert.Equal("CANCELED", result);
+            Assert.Null(World.Find<MessageDialog>());
+
+            DialogManager.Instance.OpenDialog(new DialogIntention<MessageInTransition, MessageOutTransition>("Message"));
+            world.Run("wait 1");
+            Assert.Equal("Tap to continue", World.Find<MessageDialog>().Text.Text);
+        }
+    }
+}
