@@ -58,6 +58,54 @@ public sealed class World : IDisposable
         Player.Instance = null;
     }
 
+    /// <summary>
+    /// A saved profile at the level, then Play on the start screen.
+    /// </summary>
+    public Gameplay StartRound(int level)
+    {
+        SaveProfile(level);
+        Play("tap PlayButton", "wait 2");
+        return Find<Gameplay>();
+    }
+
+    /// <summary>
+    /// Drags the figure so that the lower left corner of its shape lands on cell [x, y]; the
+    /// figure rides 174 pixels above the finger.
+    /// </summary>
+    public void Place(Figure figure, int x, int y, float wait = 1)
+    {
+        var corner = new Vector2(float.MaxValue, float.MaxValue);
+        foreach (Block block in figure.GetComponentsInChildren<Block>())
+        {
+            Vector3 offset = figure.transform.rotation * block.transform.localPosition;
+            corner = new Vector2(Mathf.Min(corner.x, offset.x), Mathf.Min(corner.y, offset.y));
+        }
+
+        Vector3 cell = Find<Board>()[x, y].transform.position;
+        Program.Drag(figure.gameObject, new Vector2(cell.x - corner.x, cell.y - corner.y - 174));
+        Engine.Advance(wait);
+    }
+
+    /// <summary>
+    /// Blocks in the cells where the rule says, in two colours that the round does not use, laid
+    /// as a chessboard so that no target shape can form.
+    /// </summary>
+    public static void Fill(System.Func<int, int, bool> where)
+    {
+        var unused = new List<Block.ColorType>((Block.ColorType[])System.Enum.GetValues(typeof(Block.ColorType)));
+        unused.RemoveAll(c => c == Block.ColorType.Cleaner || GameSession.Instance.Colors.Contains(c));
+
+        Board board = Find<Board>();
+        for (int x = 0; x < Board.N; x++)
+            for (int y = 0; y < Board.N; y++)
+                if (where(x, y))
+                {
+                    Block block = UnityEngine.Object.Instantiate(Prefabs.Block);
+                    board[x, y].Content = block;
+                    block.Color = unused[(x + y) % 2];
+                }
+    }
+
     public static T Find<T>() where T : UnityEngine.Object
     {
         return UnityEngine.Object.FindObjectOfType<T>();
