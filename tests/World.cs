@@ -24,6 +24,10 @@ public sealed class World : IDisposable
         Player.Instance = null;
         GameSession.Instance = null;
         Level.Reset();
+        // the services are static, as in an app that starts once
+        Hive.GameCenter.GameCenter.Leaderboards.Clear();
+        typeof(Hive.GameCenter.GameCenter).GetField("LeaderboardChanged", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+        Hive.InAppPurchases.InAppPurchases.Products.Clear();
         AppProfile.Instance.Appodeal.EnableBanner = true;
         AppProfile.Instance.Appodeal.EnableInterstitial = true;
         AppProfile.Instance.Appodeal.EnableSkippableVideo = true;
