@@ -47,8 +47,10 @@ public class StartScreenTests
             world.Run("tap TopScoreButton");
             Assert.False(start.TitleButtons[1].IsChecked);
 
-            world.Run("tap SettingsButton", "wait 1");
+            world.Run("tap SettingsButton", "wait 1", "tap PlayButton", "wait 1");
             Assert.Equal("Options", World.Find<OptionsDialog>().Title.Text);
+            Assert.True(world.Logged("Touch on PlayButton is stopped by Options"));
+            Assert.Null(World.Find<Gameplay>());
             world.Run("tap CloseButton", "wait 1");
             Assert.Null(World.Find<OptionsDialog>());
 
@@ -121,6 +123,39 @@ public class StartScreenTests
             DialogManager.Instance.OpenDialog(new DialogIntention<MessageInTransition, MessageOutTransition>("Message"));
             world.Run("wait 1");
             Assert.Equal("Tap to continue", World.Find<MessageDialog>().Text.Text);
+        }
+    }
+
+    [Fact]
+    public void PaidRemoveAdsTurnsTheAdsOff()
+    {
+        using (var world = new World())
+        {
+            Hive.InAppPurchases.InAppPurchases.SetTestAnswer(true);
+            try
+            {
+                world.Play("tap RemoveAdsButton", "wait 1");
+            }
+            finally
+            {
+                Hive.InAppPurchases.InAppPurchases.SetTestAnswer(false);
+            }
+
+            var start = World.Find<StartScreen>();
+            Assert.True(Player.Instance.IsNoAdsPurchased);
+            Assert.False(start.RemoveAdsButton.gameObject.activeSelf);
+            Assert.False(start.PromoButton.gameObject.activeSelf);
+            Assert.True(world.Logged("Appodeal: HideBanner"));
+
+            // the next start leaves the ads off; the rewarded video stays
+            world.Run("pause");
+            Engine.Reset();
+            Player.Instance = null;
+            world.Log.Clear();
+            world.Play("tap PlayButton", "wait 2");
+            Assert.True(world.Logged("Appodeal: Start(banner off, interstitial off, skippable video off, rewarded video on)"));
+            Assert.False(world.Logged("Tapdaq: Start"));
+            Assert.False(world.Logged("Appodeal: ShowBanner"));
         }
     }
 }

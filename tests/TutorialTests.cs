@@ -18,8 +18,11 @@ public class TutorialTests
             Gameplay gameplay = World.Find<Gameplay>();
             Assert.StartsWith("To make a move", Message());
 
-            // the scripted first move puts the dot on [5, 5]
-            world.Run("tap Tap", "wait 3");
+            // the scripted first move puts the dot on [5, 5], the player's touches wait
+            world.Run("tap Tap", "wait 0.5");
+            Program.Tap(gameplay.FiguresLine[0].gameObject);
+            Assert.True(world.Logged("Touch ignored: L-Block(Clone)"));
+            world.Run("wait 3");
             Assert.NotNull(gameplay.Board[5, 5].Content);
             Assert.StartsWith("Now try by yourself", Message());
             world.Run("tap Tap", "wait 1");

@@ -14,8 +14,7 @@ namespace Hive.Ads
 
     public enum AppodealBannerAnchor
     {
-        bottom,
-        top
+        bottom
     }
 
     /// <summary>How a shown ad ended.</summary>

@@ -10,7 +10,6 @@ namespace Hive.GameCenter
     /// <summary>Where a leaderboard's new score came from.</summary>
     public enum DataSource
     {
-        Local,
         Cloud
     }
 

@@ -12,8 +12,9 @@ namespace Hive.InAppPurchases
         /// <summary>How long the store takes to answer, in seconds of game time.</summary>
         public const float AnswerDelay = 0.5f;
 
-        private static bool _paid;
         private static Runner _runner;
+
+        private static bool _paid;
 
         /// <summary>The products on sale.</summary>
         public static List<InAppProduct> Products { get; } = new List<InAppProduct>();
@@ -23,12 +24,19 @@ namespace Hive.InAppPurchases
             Debug.Log("InAppPurchases: Start(" + string.Join(", ", Products.ConvertAll(p => p.Identifier)) + ")");
         }
 
-        /// <summary>Answers after <see cref="AnswerDelay"/>: unpaid unless a test said otherwise.</summary>
+        /// <summary>Answers after <see cref="AnswerDelay"/>: unpaid, unless a test said otherwise.</summary>
         public static void PurchaseProduct(InAppProduct product, EventHandler<PurchaseEventArgs> callback)
         {
-            bool paid = _paid;
-            Debug.Log("InAppPurchases: PurchaseProduct(" + (product != null ? product.Identifier : "null") + ") -> " + (paid ? "paid" : "unpaid"));
-            Answer(callback, new PurchaseEventArgs(product, paid));
+            Debug.Log("InAppPurchases: PurchaseProduct(" + (product != null ? product.Identifier : "null") + ") -> " + (_paid ? "paid" : "unpaid"));
+            Answer(callback, new PurchaseEventArgs(_paid));
+        }
+
+        /// <summary>
+        /// For tests only: how the store answers the next purchases. Nothing in the program calls it.
+        /// </summary>
+        public static void SetTestAnswer(bool paid)
+        {
+            _paid = paid;
         }
 
         /// <summary>Answers after <see cref="AnswerDelay"/>: succeeded, nothing owned.</summary>
@@ -36,16 +44,6 @@ namespace Hive.InAppPurchases
         {
             Debug.Log("InAppPurchases: RestorePurchases -> nothing owned");
             Answer(callback, new RestoreEventArgs(true, new InAppProduct[0]));
-        }
-
-        /// <summary>
-        /// Test hook: whether later purchases are paid (false at first). Only tests call it;
-        /// nothing in the program does, so the program's purchases always answer unpaid.
-        /// </summary>
-        public static void SetTestAnswer(bool paid)
-        {
-            _paid = paid;
-            Debug.Log("InAppPurchases: SetTestAnswer(" + (paid ? "paid" : "unpaid") + ")");
         }
 
         private static void Answer<T>(EventHandler<T> callback, T args)

@@ -7,14 +7,11 @@ namespace Hive.InAppPurchases
     /// <summary>The answer to a purchase.</summary>
     public class PurchaseEventArgs : EventArgs
     {
-        public InAppProduct Product { get; private set; }
-
         /// <summary>True when the product was paid for.</summary>
         public bool Succeeded { get; private set; }
 
-        public PurchaseEventArgs(InAppProduct product, bool succeeded)
+        public PurchaseEventArgs(bool succeeded)
         {
-            Product = product;
             Succeeded = succeeded;
         }
     }

@@ -53,11 +53,10 @@ namespace TouchScript.Gestures
 
         internal void SetState(GestureState state)
         {
-            GestureState previous = State;
             State = state;
             if (StateChanged != null)
             {
-                StateChanged(this, new GestureStateChangeEventArgs(state, previous));
+                StateChanged(this, new GestureStateChangeEventArgs(state));
             }
         }
 

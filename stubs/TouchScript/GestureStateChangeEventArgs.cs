@@ -1,4 +1,4 @@
-// Stand-in for TouchScript's GestureStateChangeEventArgs: the new and the previous state of a gesture.
+// Stand-in for TouchScript's GestureStateChangeEventArgs: the new state of a gesture.
 using System;
 
 namespace TouchScript.Gestures
@@ -6,12 +6,10 @@ namespace TouchScript.Gestures
     public class GestureStateChangeEventArgs : EventArgs
     {
         public Gesture.GestureState State { get; private set; }
-        public Gesture.GestureState PreviousState { get; private set; }
 
-        public GestureStateChangeEventArgs(Gesture.GestureState state, Gesture.GestureState previousState)
+        public GestureStateChangeEventArgs(Gesture.GestureState state)
         {
             State = state;
-            PreviousState = previousState;
         }
     }
 }

@@ -1,6 +1,8 @@
 // Stand-in for TouchScript's TouchManager: the input side that the host and the tests drive (taps and one drag at a time).
+using System.Collections.Generic;
 using TouchScript.Gestures;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 namespace TouchScript
 {
@@ -26,7 +28,7 @@ namespace TouchScript
                 return false;
             }
 
-            TapGesture tap = FindGesture<TapGesture>(go);
+            TapGesture tap = Reach<TapGesture>(go);
             if (tap == null)
             {
                 return false;
@@ -62,7 +64,7 @@ namespace TouchScript
                 return false;
             }
 
-            TransformGesture drag = FindGesture<TransformGesture>(go);
+            TransformGesture drag = Reach<TransformGesture>(go);
             if (drag == null)
             {
                 return false;
@@ -139,6 +141,72 @@ namespace TouchScript
 
             Debug.Log("Touch ignored: " + (go != null ? go.name : "nothing"));
             return true;
+        }
+
+        /// <summary>
+        /// The gesture a finger on the object reaches. A scene shown over the object's scene (a
+        /// dialog, a splash) covers it with a full-screen collider and takes the touch: the
+        /// gesture on that collider's object, or none.
+        /// </summary>
+        private static T Reach<T>(GameObject go) where T : Gesture
+        {
+            List<BoxCollider2D> covers = null;
+            bool above = false;
+            foreach (Scene scene in Engine.LoadedScenes)
+            {
+                if (above)
+                {
+                    List<BoxCollider2D> found = FullScreen(scene);
+                    if (found.Count > 0)
+                    {
+                        covers = found;
+                    }
+                }
+
+                above |= scene == go.scene;
+            }
+
+            if (covers == null)
+            {
+                return FindGesture<T>(go);
+            }
+
+            foreach (BoxCollider2D cover in covers)
+            {
+                T gesture = FindGesture<T>(cover.gameObject);
+                if (gesture != null)
+                {
+                    Debug.Log("Touch on " + go.name + " reaches " + cover.name);
+                    return gesture;
+                }
+            }
+
+            Debug.Log("Touch on " + go.name + " is stopped by " + covers[0].gameObject.scene.name);
+            return null;
+        }
+
+        /// <summary>The scene's active box colliders that cover the whole screen.</summary>
+        private static List<BoxCollider2D> FullScreen(Scene scene)
+        {
+            var found = new List<BoxCollider2D>();
+            Camera camera = Camera.main;
+            foreach (GameObject root in scene.GetRootGameObjects())
+            {
+                foreach (BoxCollider2D box in root.GetComponentsInChildren<BoxCollider2D>())
+                {
+                    Vector3 centre = box.transform.position;
+                    Vector3 scale = box.transform.lossyScale;
+                    float halfWidth = box.size.x * scale.x / 2f + 0.5f;
+                    float halfHeight = box.size.y * scale.y / 2f + 0.5f;
+                    if (box.enabled && centre.x - halfWidth <= 0 && centre.x + halfWidth >= camera.pixelWidth
+                        && centre.y - halfHeight <= 0 && centre.y + halfHeight >= camera.pixelHeight)
+                    {
+                        found.Add(box);
+                    }
+                }
+            }
+
+            return found;
         }
 
         private static T FindGesture<T>(GameObject go) where T : Gesture

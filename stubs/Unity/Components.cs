@@ -10,7 +10,6 @@ namespace UnityEngine
     {
         public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
         public float orthographicSize = 5f;
-        public bool orthographic = true;
 
         /// <summary>The first active, enabled camera of the loaded scenes (and DontDestroyOnLoad).</summary>
         public static Camera main
@@ -54,13 +53,11 @@ namespace UnityEngine
     {
         private readonly string _name;
         private readonly float _normalizedTime;
-        private readonly float _length;
 
-        internal AnimatorStateInfo(string name, float normalizedTime, float length)
+        internal AnimatorStateInfo(string name, float normalizedTime)
         {
             _name = name;
             _normalizedTime = normalizedTime;
-            _length = length;
         }
 
         public bool IsName(string name)
@@ -72,11 +69,6 @@ namespace UnityEngine
         public float normalizedTime
         {
             get => _normalizedTime;
-        }
-
-        public float length
-        {
-            get => _length;
         }
     }
 
@@ -99,19 +91,6 @@ namespace UnityEngine
         private string _state;
         private float _elapsed;
         private bool _ended;
-        private float _speed = 1f;
-
-        public float speed
-        {
-            get => _speed;
-            set => _speed = value;
-        }
-
-        /// <summary>Stand-in extra: the playing state, null before any Play.</summary>
-        public string CurrentState
-        {
-            get => _state;
-        }
 
         /// <summary>Stand-in extra: a clip of that length; at its end each named public field or property of the
         /// components on this GameObject is set to the value.</summary>
@@ -128,11 +107,6 @@ namespace UnityEngine
 
         /// <summary>Starts the state from its beginning.</summary>
         public void Play(string stateName)
-        {
-            Play(stateName, -1);
-        }
-
-        public void Play(string stateName, int layer)
         {
             _state = stateName;
             _elapsed = 0f;
@@ -151,26 +125,11 @@ namespace UnityEngine
             }
         }
 
-        public bool GetBool(string name)
-        {
-            bool value;
-            return _bools.TryGetValue(name, out value) && value;
-        }
-
-        public void SetTrigger(string name)
-        {
-            string clip;
-            if (_boolStates.TryGetValue(name, out clip))
-            {
-                Play(clip);
-            }
-        }
-
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
             if (_state == null)
             {
-                return new AnimatorStateInfo(null, 0f, 0f);
+                return new AnimatorStateInfo(null, 0f);
             }
             float length = LengthOf(_state);
             float t = length > 0f ? _elapsed / length : (_ended ? 1f : 0f);
@@ -178,7 +137,7 @@ namespace UnityEngine
             {
                 t = 1f;
             }
-            return new AnimatorStateInfo(_state, t, length);
+            return new AnimatorStateInfo(_state, t);
         }
 
         private float LengthOf(string state)
@@ -194,7 +153,7 @@ namespace UnityEngine
             {
                 return;
             }
-            _elapsed += deltaTime * _speed;
+            _elapsed += deltaTime;
             if (!_ended && _elapsed >= LengthOf(_state) - 1e-6f)
             {
                 _ended = true;
@@ -259,13 +218,11 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Plays nothing; Play and PlayOneShot are reported on the log ("Audio: play &lt;clip&gt;", "Audio: sfx &lt;clip&gt;") unless muted.</summary>
+    /// <summary>Plays nothing; Play and PlayOneShot are reported on the log ("Audio: play &lt;clip&gt;", "Audio: sfx &lt;clip&gt;").</summary>
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
         public bool loop;
-        public bool mute;
-        public float volume = 1f;
         private bool _playing;
         private double _startTime;
 
@@ -290,10 +247,7 @@ namespace UnityEngine
             }
             _playing = true;
             _startTime = Engine._time;
-            if (!mute)
-            {
-                Debug.Log("Audio: play " + clip.name);
-            }
+            Debug.Log("Audio: play " + clip.name);
         }
 
         public void Stop()
@@ -303,7 +257,7 @@ namespace UnityEngine
 
         public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
         {
-            if (clip != null && !mute)
+            if (clip != null)
             {
                 Debug.Log("Audio: sfx " + clip.name);
             }
@@ -313,7 +267,6 @@ namespace UnityEngine
     public class Collider2D : Behaviour
     {
         public bool isTrigger;
-        public Vector2 offset;
     }
 
     public class BoxCollider2D : Collider2D
@@ -321,54 +274,16 @@ namespace UnityEngine
         public Vector2 size = Vector2.one;
     }
 
-    public class Collider : Component
-    {
-        public bool enabled = true;
-        public bool isTrigger;
-    }
-
-    public class BoxCollider : Collider
-    {
-        public Vector3 center;
-        public Vector3 size = Vector3.one;
-    }
-
-    public class Shader : Object
-    {
-        /// <summary>Any name is found.</summary>
-        public static Shader Find(string name)
-        {
-            return new Shader { name = name };
-        }
-    }
-
     public class Material : Object
     {
-        public Shader shader;
-        public Color color = Color.white;
-
         /// <summary>Stand-in extra: a material with no shader.</summary>
         public Material()
         {
-        }
-
-        public Material(Shader shader)
-        {
-            this.shader = shader;
-            name = shader != null ? shader.name : "";
-        }
-
-        public Material(Material source)
-        {
-            shader = source.shader;
-            color = source.color;
-            name = source.name;
         }
     }
 
     public class Renderer : Component
     {
-        public bool enabled = true;
         public Material material;
     }
 
@@ -385,33 +300,10 @@ namespace UnityEngine
     public sealed class Mesh : Object
     {
         private List<Vector3> _vertices = new List<Vector3>();
-        private List<Vector2> _uv = new List<Vector2>();
-        private List<Color> _colors = new List<Color>();
-        private List<int> _triangles = new List<int>();
 
         public int vertexCount
         {
             get => _vertices.Count;
-        }
-
-        public Vector3[] vertices
-        {
-            get => _vertices.ToArray();
-        }
-
-        public Vector2[] uv
-        {
-            get => _uv.ToArray();
-        }
-
-        public Color[] colors
-        {
-            get => _colors.ToArray();
-        }
-
-        public int[] triangles
-        {
-            get => _triangles.ToArray();
         }
 
         public void SetVertices(List<Vector3> inVertices)
@@ -421,20 +313,14 @@ namespace UnityEngine
 
         public void SetUVs(int channel, List<Vector2> uvs)
         {
-            if (channel == 0)
-            {
-                _uv = new List<Vector2>(uvs);
-            }
         }
 
         public void SetColors(List<Color> inColors)
         {
-            _colors = new List<Color>(inColors);
         }
 
         public void SetTriangles(List<int> inTriangles, int submesh)
         {
-            _triangles = new List<int>(inTriangles);
         }
 
         public void RecalculateBounds()
@@ -449,32 +335,13 @@ namespace UnityEngine
         {
             var copy = (Mesh)base.CloneAsset();
             copy._vertices = new List<Vector3>(_vertices);
-            copy._uv = new List<Vector2>(_uv);
-            copy._colors = new List<Color>(_colors);
-            copy._triangles = new List<int>(_triangles);
             return copy;
         }
     }
 
-    /// <summary>Plays nothing; remembers whether it is playing.</summary>
+    /// <summary>Plays nothing.</summary>
     public class ParticleSystem : Component
     {
-        private bool _playing = true;
-
-        public bool isPlaying
-        {
-            get => _playing;
-        }
-
-        public void Play()
-        {
-            _playing = true;
-        }
-
-        public void Stop()
-        {
-            _playing = false;
-        }
     }
 
     public class Canvas : Behaviour

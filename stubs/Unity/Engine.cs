@@ -42,10 +42,7 @@ namespace UnityEngine
         internal static SceneData _active;
         internal static int _suspendActivation;
         internal static double _time;
-        internal static double _unscaledTime;
         internal static float _deltaTime;
-        internal static float _unscaledDeltaTime;
-        internal static float _timeScale = 1f;
         internal static int _frameCount;
         internal static bool _backDown;
 
@@ -55,7 +52,6 @@ namespace UnityEngine
         private static readonly List<SceneData> _builds = new List<SceneData>();
         private static readonly List<Coroutine> _coroutines = new List<Coroutine>();
         private static readonly List<KeyValuePair<Object, double>> _pendingDestroys = new List<KeyValuePair<Object, double>>();
-        private static readonly List<SceneData> _pendingUnloaded = new List<SceneData>();
         private static readonly Dictionary<Type, Messages> _messages = new Dictionary<Type, Messages>();
         private static SceneData _dontDestroy;
         private static int _nextHandle;
@@ -97,12 +93,6 @@ namespace UnityEngine
             get => _loaded.Select(s => new Scene(s.handle)).ToArray();
         }
 
-        /// <summary>The root objects of the DontDestroyOnLoad scene.</summary>
-        public static IEnumerable<GameObject> DontDestroyOnLoadObjects
-        {
-            get => _dontDestroy == null ? new GameObject[0] : _dontDestroy.Roots();
-        }
-
         /// <summary>build() creates the scene's root objects; Awake runs after it returns.</summary>
         public static void RegisterScene(string name, Action build)
         {
@@ -124,7 +114,7 @@ namespace UnityEngine
         }
 
         /// <summary>One frame of FrameTime: Start, Update, coroutines, animators, LateUpdate,
-        /// end-of-frame coroutines, then due destructions.</summary>
+        /// then due destructions.</summary>
         public static void Frame()
         {
             if (_inFrame)
@@ -134,10 +124,8 @@ namespace UnityEngine
             _inFrame = true;
             try
             {
-                _unscaledDeltaTime = FrameTime;
-                _deltaTime = FrameTime * _timeScale;
+                _deltaTime = FrameTime;
                 _time += _deltaTime;
-                _unscaledTime += FrameTime;
                 _frameCount++;
                 _backDown = _backPending;
                 _backPending = false;
@@ -150,7 +138,7 @@ namespace UnityEngine
                         Invoke(mb, GetMessages(mb).Update);
                     }
                 }
-                RunCoroutines(false);
+                RunCoroutines();
                 foreach (Animator animator in LiveComponents<Animator>())
                 {
                     if (!animator._destroyed && animator.isActiveAndEnabled && IsLive(animator._gameObject))
@@ -172,7 +160,6 @@ namespace UnityEngine
                         Invoke(mb, GetMessages(mb).LateUpdate);
                     }
                 }
-                RunCoroutines(true);
                 ProcessDestroys();
             }
             finally
@@ -239,12 +226,8 @@ namespace UnityEngine
             _suspendActivation = 0;
             _coroutines.Clear();
             _pendingDestroys.Clear();
-            _pendingUnloaded.Clear();
             _time = 0;
-            _unscaledTime = 0;
             _deltaTime = 0f;
-            _unscaledDeltaTime = 0f;
-            _timeScale = 1f;
             _frameCount = 0;
             _backPending = false;
             _backDown = false;
@@ -590,15 +573,9 @@ namespace UnityEngine
                 co._wait = y;
                 co._resumeFrame = _frameCount + 1;
                 co._resumeTime = 0;
-                co._endOfFrame = false;
                 if (y is WaitForSeconds)
                 {
                     co._resumeTime = _time + ((WaitForSeconds)y)._seconds;
-                }
-                else if (y is WaitForEndOfFrame)
-                {
-                    co._endOfFrame = true;
-                    co._resumeFrame = _inFrame ? _frameCount : _frameCount + 1;
                 }
                 return;
             }
@@ -617,11 +594,11 @@ namespace UnityEngine
             }
         }
 
-        private static void RunCoroutines(bool endOfFrame)
+        private static void RunCoroutines()
         {
             foreach (Coroutine co in _coroutines.ToArray())
             {
-                if (co._done || co._endOfFrame != endOfFrame || co._resumeFrame > _frameCount)
+                if (co._done || co._resumeFrame > _frameCount)
                 {
                     continue;
                 }
@@ -680,15 +657,6 @@ namespace UnityEngine
                 foreach (var p in due)
                 {
                     DestroyNow(p.Key);
-                }
-            }
-            if (_pendingUnloaded.Count > 0)
-            {
-                SceneData[] unloaded = _pendingUnloaded.ToArray();
-                _pendingUnloaded.Clear();
-                foreach (SceneData s in unloaded)
-                {
-                    SceneManager.RaiseSceneUnloaded(new Scene(s.handle));
                 }
             }
         }
@@ -873,9 +841,7 @@ namespace UnityEngine
             {
                 SyncAll();
             }
-            var scene = new Scene(data.handle);
-            SceneManager.RaiseSceneLoaded(scene, mode);
-            return scene;
+            return new Scene(data.handle);
         }
 
         /// <summary>The scene stops being loaded at once; its roots are destroyed at the end of the frame.</summary>
@@ -895,7 +861,6 @@ namespace UnityEngine
             {
                 ScheduleDestroy(root, 0f);
             }
-            _pendingUnloaded.Add(s);
             return true;
         }
 

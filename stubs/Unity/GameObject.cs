@@ -128,7 +128,7 @@ namespace UnityEngine
             return (T)AddComponent(typeof(T));
         }
 
-        /// <summary>Adds a fresh component (and the ones its [RequireComponent] asks for); Awake and OnEnable run at once when the object is active.</summary>
+        /// <summary>Adds a fresh component; Awake and OnEnable run at once when the object is active.</summary>
         public Component AddComponent(Type componentType)
         {
             if (componentType == null || !typeof(Component).IsAssignableFrom(componentType) || componentType.IsAbstract)
@@ -143,16 +143,6 @@ namespace UnityEngine
                     return _transform;
                 }
                 return _transform.ReplaceWith(componentType);
-            }
-            foreach (RequireComponent r in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-            {
-                foreach (Type required in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
-                {
-                    if (required != null && GetComponent(required) == null)
-                    {
-                        AddComponent(required);
-                    }
-                }
             }
             var c = (Component)Activator.CreateInstance(componentType, true);
             c._gameObject = this;
@@ -171,18 +161,6 @@ namespace UnityEngine
                 }
             }
             return default(T);
-        }
-
-        public Component GetComponent(Type type)
-        {
-            foreach (Component c in _components)
-            {
-                if (type.IsInstanceOfType(c) && !c._destroyed)
-                {
-                    return c;
-                }
-            }
-            return null;
         }
 
         public T[] GetComponents<T>()
@@ -289,16 +267,6 @@ namespace UnityEngine
         public T GetComponent<T>()
         {
             return _gameObject.GetComponent<T>();
-        }
-
-        public Component GetComponent(Type type)
-        {
-            return _gameObject.GetComponent(type);
-        }
-
-        public T[] GetComponents<T>()
-        {
-            return _gameObject.GetComponents<T>();
         }
 
         public T GetComponentInChildren<T>(bool includeInactive = false)

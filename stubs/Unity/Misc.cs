@@ -11,20 +11,13 @@ namespace UnityEngine
         public AddComponentMenu(string menuName)
         {
         }
-
-        public AddComponentMenu(string menuName, int order)
-        {
-        }
     }
 
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     public class HeaderAttribute : Attribute
     {
-        public readonly string header;
-
         public HeaderAttribute(string header)
         {
-            this.header = header;
         }
     }
 
@@ -46,69 +39,9 @@ namespace UnityEngine
         }
     }
 
-    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-    public class SpaceAttribute : Attribute
-    {
-        public readonly float height;
-
-        public SpaceAttribute()
-        {
-            height = 8f;
-        }
-
-        public SpaceAttribute(float height)
-        {
-            this.height = height;
-        }
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public class TooltipAttribute : Attribute
-    {
-        public readonly string tooltip;
-
-        public TooltipAttribute(string tooltip)
-        {
-            this.tooltip = tooltip;
-        }
-    }
-
-    /// <summary>AddComponent adds the required components first when they are missing.</summary>
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-    public sealed class RequireComponent : Attribute
-    {
-        public Type m_Type0;
-        public Type m_Type1;
-        public Type m_Type2;
-
-        public RequireComponent(Type requiredComponent)
-        {
-            m_Type0 = requiredComponent;
-        }
-
-        public RequireComponent(Type requiredComponent, Type requiredComponent2)
-        {
-            m_Type0 = requiredComponent;
-            m_Type1 = requiredComponent2;
-        }
-
-        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3)
-        {
-            m_Type0 = requiredComponent;
-            m_Type1 = requiredComponent2;
-            m_Type2 = requiredComponent3;
-        }
-    }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class DisallowMultipleComponent : Attribute
-    {
-    }
-
     public enum LogType
     {
         Error = 0,
-        Assert = 1,
         Warning = 2,
         Log = 3,
         Exception = 4
@@ -132,34 +65,14 @@ namespace UnityEngine
             Write(ToText(message), "", LogType.Log, null);
         }
 
-        public static void Log(object message, Object context)
-        {
-            Log(message);
-        }
-
-        public static void LogFormat(string format, params object[] args)
-        {
-            Log(string.Format(format, args));
-        }
-
         public static void LogWarning(object message)
         {
             Write(ToText(message), "", LogType.Warning, "Warning: ");
         }
 
-        public static void LogWarning(object message, Object context)
-        {
-            LogWarning(message);
-        }
-
         public static void LogError(object message)
         {
             Write(ToText(message), "", LogType.Error, "Error: ");
-        }
-
-        public static void LogError(object message, Object context)
-        {
-            LogError(message);
         }
 
         /// <summary>The message is "&lt;exception type&gt;: &lt;message&gt;", as Unity's.</summary>
@@ -171,11 +84,6 @@ namespace UnityEngine
             }
             string condition = exception.GetType().Name + ": " + exception.Message;
             Write(condition, exception.StackTrace ?? "", LogType.Exception, "Exception: ");
-        }
-
-        public static void LogException(Exception exception, Object context)
-        {
-            LogException(exception);
         }
 
         private static string ToText(object message)
@@ -210,16 +118,6 @@ namespace UnityEngine
 
         /// <summary>Stand-in extra: set by Quit.</summary>
         public static bool QuitRequested { get; internal set; }
-
-        public static bool isPlaying
-        {
-            get => true;
-        }
-
-        public static string version
-        {
-            get => "1.0";
-        }
 
         /// <summary>Engine.DataPath.</summary>
         public static string persistentDataPath
@@ -267,7 +165,6 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None = 0,
         Escape = 27
     }
 
@@ -280,11 +177,6 @@ namespace UnityEngine
         {
             return key == KeyCode.Escape && Engine._backDown;
         }
-
-        public static bool GetKey(KeyCode key)
-        {
-            return key == KeyCode.Escape && Engine._backDown;
-        }
     }
 
     /// <summary>Game time advanced by Engine.Frame.</summary>
@@ -293,27 +185,6 @@ namespace UnityEngine
         public static float deltaTime
         {
             get => Engine._deltaTime;
-        }
-
-        public static float unscaledDeltaTime
-        {
-            get => Engine._unscaledDeltaTime;
-        }
-
-        public static float time
-        {
-            get => (float)Engine._time;
-        }
-
-        public static float unscaledTime
-        {
-            get => (float)Engine._unscaledTime;
-        }
-
-        public static float timeScale
-        {
-            get => Engine._timeScale;
-            set => Engine._timeScale = Math.Max(0f, value);
         }
 
         public static int frameCount
@@ -340,11 +211,6 @@ namespace UnityEngine
             }
             return null;
         }
-
-        public static Object Load(string path)
-        {
-            return Engine.LoadResource(path);
-        }
     }
 
     /// <summary>Text or bytes, e.g. a config file.</summary>
@@ -355,11 +221,6 @@ namespace UnityEngine
         public TextAsset(string text)
         {
             _bytes = Encoding.UTF8.GetBytes(text ?? "");
-        }
-
-        public TextAsset(byte[] bytes)
-        {
-            _bytes = bytes != null ? (byte[])bytes.Clone() : new byte[0];
         }
 
         public byte[] bytes

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Behaviour and MonoBehaviour: the enabled flag (OnEnable/OnDisable) and coroutines (Coroutine, WaitForSeconds, WaitForEndOfFrame).
+// Stand-in for Unity's UnityEngine.Behaviour and MonoBehaviour: the enabled flag (OnEnable/OnDisable) and coroutines (Coroutine, WaitForSeconds).
 namespace UnityEngine
 {
     using System.Collections;
@@ -28,7 +28,7 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         /// <summary>Runs the routine at once up to its first yield, then once per frame after Update.
-        /// Yields: null (next frame), WaitForSeconds, WaitForEndOfFrame, a Coroutine (until it ends), an IEnumerator (nested).</summary>
+        /// Yields: null (next frame), WaitForSeconds, a Coroutine (until it ends), an IEnumerator (nested).</summary>
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             if (routine == null)
@@ -51,11 +51,6 @@ namespace UnityEngine
                 routine._done = true;
             }
         }
-
-        public void StopAllCoroutines()
-        {
-            Engine.StopCoroutines(this);
-        }
     }
 
     public class YieldInstruction
@@ -70,7 +65,6 @@ namespace UnityEngine
         internal object _wait;
         internal int _resumeFrame;
         internal double _resumeTime;
-        internal bool _endOfFrame;
         internal bool _done;
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
@@ -80,7 +74,7 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Waits the given seconds of game time (scaled by Time.timeScale).</summary>
+    /// <summary>Waits the given seconds of game time.</summary>
     public sealed class WaitForSeconds : YieldInstruction
     {
         internal readonly float _seconds;
@@ -89,10 +83,5 @@ namespace UnityEngine
         {
             _seconds = seconds;
         }
-    }
-
-    /// <summary>Waits until the end of the frame, after LateUpdate.</summary>
-    public sealed class WaitForEndOfFrame : YieldInstruction
-    {
     }
 }

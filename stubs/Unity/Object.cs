@@ -32,11 +32,6 @@ namespace UnityEngine
             _name = value ?? "";
         }
 
-        public int GetInstanceID()
-        {
-            return _instanceId;
-        }
-
         public override string ToString()
         {
             return name + " (" + GetType().FullName + ")";
@@ -77,11 +72,6 @@ namespace UnityEngine
             return !(x == y);
         }
 
-        public static implicit operator bool(Object o)
-        {
-            return !IsNull(o);
-        }
-
         /// <summary>A copy of a plain asset object (not a GameObject or Component).</summary>
         internal virtual Object CloneAsset()
         {
@@ -95,26 +85,16 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object
         {
-            return (T)Clone(original, null, false, Vector3.zero, Quaternion.identity);
+            return (T)Clone(original, null);
         }
 
         /// <summary>The copy's local position, rotation and scale are the original's, under the parent.</summary>
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
-            return (T)Clone(original, parent, false, Vector3.zero, Quaternion.identity);
+            return (T)Clone(original, parent);
         }
 
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            return (T)Clone(original, null, true, position, rotation);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return (T)Clone(original, parent, true, position, rotation);
-        }
-
-        private static Object Clone(Object original, Transform parent, bool placed, Vector3 position, Quaternion rotation)
+        private static Object Clone(Object original, Transform parent)
         {
             if (original == null)
             {
@@ -159,11 +139,6 @@ namespace UnityEngine
                 if (parent != null)
                 {
                     root.transform.SetParent(parent, false);
-                }
-                if (placed)
-                {
-                    root.transform.position = position;
-                    root.transform.rotation = rotation;
                 }
             }
             finally
@@ -416,11 +391,6 @@ namespace UnityEngine
         public static void Destroy(Object obj, float t)
         {
             Engine.ScheduleDestroy(obj, t);
-        }
-
-        public static void DestroyImmediate(Object obj)
-        {
-            Engine.DestroyNow(obj);
         }
 
         /// <summary>Moves a root GameObject (or a component's root GameObject) to the scene that is never unloaded.</summary>

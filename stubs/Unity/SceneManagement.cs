@@ -54,11 +54,6 @@ namespace UnityEngine.SceneManagement
             return isLoaded;
         }
 
-        public int rootCount
-        {
-            get => GetRootGameObjects().Length;
-        }
-
         /// <summary>The root objects in creation order; empty when the scene is not loaded.</summary>
         public GameObject[] GetRootGameObjects()
         {
@@ -100,25 +95,10 @@ namespace UnityEngine.SceneManagement
     /// <summary>Returned by UnloadSceneAsync; the unload has been done by the time the caller sees it.</summary>
     public class AsyncOperation : YieldInstruction
     {
-        public bool isDone
-        {
-            get => true;
-        }
-
-        public float progress
-        {
-            get => 1f;
-        }
     }
 
     public static class SceneManager
     {
-        /// <summary>Raised after the scene is built and its objects are awake.</summary>
-        public static event Action<Scene, LoadSceneMode> sceneLoaded;
-
-        /// <summary>Raised at the end of the frame, after the scene's roots are destroyed.</summary>
-        public static event Action<Scene> sceneUnloaded;
-
         public static int sceneCount
         {
             get => Engine._loaded.Count;
@@ -130,38 +110,10 @@ namespace UnityEngine.SceneManagement
             return Engine.LoadScene(sceneName, mode);
         }
 
-        public static Scene LoadScene(string sceneName)
-        {
-            return Engine.LoadScene(sceneName, LoadSceneMode.Single);
-        }
-
         /// <summary>The scene stops being loaded at once; its roots are destroyed at the end of the frame.</summary>
         public static AsyncOperation UnloadSceneAsync(Scene scene)
         {
             return Engine.UnloadScene(Engine.GetScene(scene.handle)) ? new AsyncOperation() : null;
-        }
-
-        public static bool UnloadScene(Scene scene)
-        {
-            return Engine.UnloadScene(Engine.GetScene(scene.handle));
-        }
-
-        /// <summary>The first loaded scene of that name; an invalid Scene when none.</summary>
-        public static Scene GetSceneByName(string name)
-        {
-            foreach (SceneData data in Engine._loaded)
-            {
-                if (data.name == name)
-                {
-                    return new Scene(data.handle);
-                }
-            }
-            return default(Scene);
-        }
-
-        public static Scene GetActiveScene()
-        {
-            return Engine._active != null ? new Scene(Engine._active.handle) : default(Scene);
         }
 
         public static Scene GetSceneAt(int index)
@@ -171,46 +123,6 @@ namespace UnityEngine.SceneManagement
                 throw new ArgumentException("Index out of range");
             }
             return new Scene(Engine._loaded[index].handle);
-        }
-
-        internal static void RaiseSceneLoaded(Scene scene, LoadSceneMode mode)
-        {
-            Action<Scene, LoadSceneMode> handler = sceneLoaded;
-            if (handler == null)
-            {
-                return;
-            }
-            foreach (Action<Scene, LoadSceneMode> h in handler.GetInvocationList())
-            {
-                try
-                {
-                    h(scene, mode);
-                }
-                catch (Exception e)
-                {
-                    Engine.ReportException(e);
-                }
-            }
-        }
-
-        internal static void RaiseSceneUnloaded(Scene scene)
-        {
-            Action<Scene> handler = sceneUnloaded;
-            if (handler == null)
-            {
-                return;
-            }
-            foreach (Action<Scene> h in handler.GetInvocationList())
-            {
-                try
-                {
-                    h(scene);
-                }
-                catch (Exception e)
-                {
-                    Engine.ReportException(e);
-                }
-            }
         }
     }
 }

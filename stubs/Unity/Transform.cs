@@ -94,30 +94,6 @@ namespace UnityEngine
             return _children[index];
         }
 
-        /// <summary>A child by name, or a descendant by a path "a/b/c"; inactive ones too; null when none.</summary>
-        public Transform Find(string n)
-        {
-            Transform current = this;
-            foreach (string part in n.Split('/'))
-            {
-                Transform next = null;
-                foreach (Transform child in current._children)
-                {
-                    if (child.name == part)
-                    {
-                        next = child;
-                        break;
-                    }
-                }
-                if (next == null)
-                {
-                    return null;
-                }
-                current = next;
-            }
-            return current;
-        }
-
         public IEnumerator GetEnumerator()
         {
             return _children.ToArray().GetEnumerator();
@@ -214,53 +190,15 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>Moves along the object's own (world) rotation, ignoring scale.</summary>
         public void Translate(float x, float y, float z)
         {
-            Translate(new Vector3(x, y, z), Space.Self);
-        }
-
-        public void Translate(float x, float y, float z, Space relativeTo)
-        {
-            Translate(new Vector3(x, y, z), relativeTo);
-        }
-
-        public void Translate(Vector3 translation)
-        {
-            Translate(translation, Space.Self);
-        }
-
-        /// <summary>Space.Self moves along the object's own (world) rotation, ignoring scale.</summary>
-        public void Translate(Vector3 translation, Space relativeTo)
-        {
-            position = position + (relativeTo == Space.Self ? rotation * translation : translation);
+            position = position + rotation * new Vector3(x, y, z);
         }
 
         public void Rotate(float xAngle, float yAngle, float zAngle)
         {
-            Rotate(new Vector3(xAngle, yAngle, zAngle), Space.Self);
-        }
-
-        public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo)
-        {
-            Rotate(new Vector3(xAngle, yAngle, zAngle), relativeTo);
-        }
-
-        public void Rotate(Vector3 eulers)
-        {
-            Rotate(eulers, Space.Self);
-        }
-
-        public void Rotate(Vector3 eulers, Space relativeTo)
-        {
-            Quaternion r = Quaternion.Euler(eulers);
-            if (relativeTo == Space.Self)
-            {
-                localRotation = _localRotation * r;
-            }
-            else
-            {
-                rotation = r * rotation;
-            }
+            localRotation = _localRotation * Quaternion.Euler(xAngle, yAngle, zAngle);
         }
 
         internal virtual void CopyLocalFrom(Transform source)
@@ -295,8 +233,7 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>A Transform with a size; anchors and pivot are centred, so rect is sizeDelta around the origin
-    /// and anchoredPosition is the local x, y.</summary>
+    /// <summary>A Transform with a size; anchors and pivot are centred, so rect is sizeDelta around the origin.</summary>
     public sealed class RectTransform : Transform
     {
         private Vector2 _sizeDelta = new Vector2(100f, 100f);
@@ -310,12 +247,6 @@ namespace UnityEngine
         public Rect rect
         {
             get => new Rect(-_sizeDelta.x / 2f, -_sizeDelta.y / 2f, _sizeDelta.x, _sizeDelta.y);
-        }
-
-        public Vector2 anchoredPosition
-        {
-            get => new Vector2(localPosition.x, localPosition.y);
-            set => localPosition = new Vector3(value.x, value.y, localPosition.z);
         }
 
         internal override void CopyLocalFrom(Transform source)

@@ -24,7 +24,9 @@ namespace Placeholders
 
         /// <summary>
         /// The root of a scene: a GameObject named after the scene at the screen centre with the
-        /// screen component and an Animator, and a child "Canvas" (640 x 1136) for the UI.
+        /// screen component and an Animator, and a child "Canvas" (640 x 1136) for the UI. The
+        /// canvas of a scene shown over another (a dialog, a splash) has a full-screen collider:
+        /// it covers what is beneath.
         /// </summary>
         private static T SceneRoot<T>(string sceneName, out Transform canvas) where T : SceneScreen
         {
@@ -33,6 +35,10 @@ namespace Placeholders
             screen.Animator = root.AddComponent<Animator>();
             var canvasRect = RectChild(root.transform, "Canvas", 0f, 0f, ScreenWidth, ScreenHeight);
             screen.Canvas = canvasRect.gameObject.AddComponent<Canvas>();
+            if (!(screen is StartScreen || screen is Gameplay))
+            {
+                canvasRect.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(ScreenWidth, ScreenHeight);
+            }
             canvas = canvasRect;
             return screen;
         }
