@@ -51,12 +51,6 @@ namespace Tween
         /// <summary>Length in seconds (float.PositiveInfinity for endless tweens).</summary>
         public abstract float Duration { get; }
 
-        /// <summary>True while the run this tween belongs to has neither ended nor been stopped.</summary>
-        public bool IsRunning
-        {
-            get { return Run != null && !Run.Ended; }
-        }
-
         /// <summary>The component the tween acts on (null when not running).</summary>
         protected Component Target
         {

@@ -1,23 +1,39 @@
 /// <summary>
 /// Loads a scene and plays a clip on its root's animator.
 /// </summary>
-public class AnimationInTransition : SceneTransition
+public class AnimationInTransition : ClipTransition
 {
-    /// <summary>
-    /// The clip to play; null plays none.
-    /// </summary>
-    protected string _clipName = "AnimationIn";
-
-    private ClipRun _clip;
-
     public AnimationInTransition()
     {
+        _clipName = "AnimationIn";
     }
 
     public AnimationInTransition(string sceneName, object data = null, string clipName = "AnimationIn", SceneLoadedHandler onCompleted = null)
     {
         Setup(sceneName, default(UnityEngine.SceneManagement.Scene), data, onCompleted, null);
         _clipName = clipName;
+    }
+}
+
+/// <summary>
+/// A transition that plays one clip on the scene's root animator.
+/// </summary>
+public abstract class ClipTransition : SceneTransition
+{
+    /// <summary>
+    /// The clip to play; null plays none.
+    /// </summary>
+    protected string _clipName;
+
+    private ClipRun _clip;
+
+    protected ClipTransition()
+    {
+    }
+
+    protected ClipTransition(UnityEngine.SceneManagement.Scene scene, object data, SceneLoadedHandler onCompleted)
+        : base(scene, data, onCompleted)
+    {
     }
 
     public override void Update()

@@ -10,22 +10,6 @@ public class Dialog : SceneScreen
     internal DialogManager.Record Record;
 
     /// <summary>
-    /// The intention the dialog was opened with (null when loaded some other way).
-    /// </summary>
-    public DialogIntention Intention
-    {
-        get { return Record != null ? Record.Intention : null; }
-    }
-
-    /// <summary>
-    /// True once Close has been called.
-    /// </summary>
-    public bool IsClosing
-    {
-        get { return Record != null && Record.Closing; }
-    }
-
-    /// <summary>
     /// Closes with the cancel result.
     /// </summary>
     public void Close()
