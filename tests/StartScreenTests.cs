@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -120,9 +121,20 @@ public class StartScreenTests
             Assert.Equal("CANCELED", result);
             Assert.Null(World.Find<MessageDialog>());
 
-            DialogManager.Instance.OpenDialog(new DialogIntention<MessageInTransition, MessageOutTransition>("Message"));
+            // a queued message waits for the open one; CloseAll closes without a result
+            var results = new List<string>();
+            DialogManager.Instance.OpenDialog(new DialogIntention<MessageInTransition, MessageOutTransition>("Message", null, (d, res) => results.Add("first " + res)));
+            DialogManager.Instance.QueueDialog(new DialogIntention<MessageInTransition, MessageOutTransition>("Message", "Second", (d, res) => results.Add("second " + res), "CANCELED"));
             world.Run("wait 1");
+            Assert.Single(Object.FindObjectsOfType<MessageDialog>());
             Assert.Equal("Tap to continue", World.Find<MessageDialog>().Text.Text);
+
+            world.Run("back", "wait 1");
+            Assert.Equal("Second", World.Find<MessageDialog>().Text.Text);
+            DialogManager.Instance.CloseAll("Message", false);
+            Engine.Frame();
+            Assert.Null(World.Find<MessageDialog>());
+            Assert.Equal(new List<string> { "first ", "second CANCELED" }, results);
         }
     }
 
