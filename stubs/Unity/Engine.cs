@@ -107,14 +107,14 @@ namespace UnityEngine
             _resources.Remove(path);
         }
 
-        /// <summary>Loads the first scene, which becomes the active scene; Awake and OnEnable run.</summary>
+        /// <summary>Loads the first scene, which becomes the active scene; Awake runs.</summary>
         public static void Start(string firstScene)
         {
             LoadScene(firstScene, LoadSceneMode.Single);
         }
 
-        /// <summary>One frame of FrameTime: Start, Update, coroutines, animators, LateUpdate,
-        /// then due destructions.</summary>
+        /// <summary>One frame of FrameTime: Start, Update, coroutines, animators, then due
+        /// destructions.</summary>
         public static void Frame()
         {
             if (_inFrame)
@@ -151,13 +151,6 @@ namespace UnityEngine
                         {
                             ReportException(e);
                         }
-                    }
-                }
-                foreach (MonoBehaviour mb in LiveBehaviours())
-                {
-                    if (mb._started && !mb._destroyed && mb.isActiveAndEnabled && IsLive(mb._gameObject))
-                    {
-                        Invoke(mb, GetMessages(mb).LateUpdate);
                     }
                 }
                 ProcessDestroys();
@@ -301,9 +294,6 @@ namespace UnityEngine
             public MethodInfo Awake;
             public MethodInfo Start;
             public MethodInfo Update;
-            public MethodInfo LateUpdate;
-            public MethodInfo OnEnable;
-            public MethodInfo OnDisable;
             public MethodInfo OnDestroy;
             public MethodInfo OnApplicationPause;
         }
@@ -319,9 +309,6 @@ namespace UnityEngine
                     Awake = FindMessage(type, "Awake", Type.EmptyTypes),
                     Start = FindMessage(type, "Start", Type.EmptyTypes),
                     Update = FindMessage(type, "Update", Type.EmptyTypes),
-                    LateUpdate = FindMessage(type, "LateUpdate", Type.EmptyTypes),
-                    OnEnable = FindMessage(type, "OnEnable", Type.EmptyTypes),
-                    OnDisable = FindMessage(type, "OnDisable", Type.EmptyTypes),
                     OnDestroy = FindMessage(type, "OnDestroy", Type.EmptyTypes),
                     OnApplicationPause = FindMessage(type, "OnApplicationPause", new[] { typeof(bool) }),
                 };
@@ -366,34 +353,22 @@ namespace UnityEngine
             return !go._destroyed && !go._isAsset && _suspendActivation == 0 && _sceneBuildDepth == 0 && go.activeInHierarchy;
         }
 
-        /// <summary>Awake (once) and OnEnable for a component of an active object, unless deferred by a build.</summary>
+        /// <summary>Awake (once) for a component of an active object, unless deferred by a build.</summary>
         internal static void ActivateComponent(Component c)
         {
-            if (c._destroyed || !CanActivate(c._gameObject))
+            if (c._destroyed || !CanActivate(c._gameObject) || c._awoken)
             {
                 return;
             }
+            c._awoken = true;
             var mb = c as MonoBehaviour;
-            if (!c._awoken)
+            if (mb != null)
             {
-                c._awoken = true;
-                if (mb != null)
-                {
-                    Invoke(mb, GetMessages(mb).Awake);
-                }
-            }
-            var b = c as Behaviour;
-            if (b != null && b._enabled && !b._enabledCalled && !b._destroyed && CanActivate(b._gameObject))
-            {
-                b._enabledCalled = true;
-                if (mb != null)
-                {
-                    Invoke(mb, GetMessages(mb).OnEnable);
-                }
+                Invoke(mb, GetMessages(mb).Awake);
             }
         }
 
-        /// <summary>Brings an object and its active children to the active state: Awake and OnEnable as needed.</summary>
+        /// <summary>Brings an object and its active children to the active state: Awake as needed.</summary>
         internal static void ActivateTree(GameObject go)
         {
             if (!CanActivate(go))
@@ -413,7 +388,7 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>OnDisable for enabled behaviours of an object that stopped being active; its coroutines stop.</summary>
+        /// <summary>The coroutines of an object that stopped being active stop.</summary>
         internal static void DeactivateTree(GameObject go)
         {
             foreach (Component c in go._components.ToArray())
@@ -423,54 +398,12 @@ namespace UnityEngine
                 {
                     StopCoroutines(mb);
                 }
-                var b = c as Behaviour;
-                if (b != null && b._enabledCalled)
-                {
-                    b._enabledCalled = false;
-                    if (mb != null)
-                    {
-                        Invoke(mb, GetMessages(mb).OnDisable);
-                    }
-                }
             }
             foreach (Transform child in go._transform._children.ToArray())
             {
                 if (child._gameObject._activeSelf)
                 {
                     DeactivateTree(child._gameObject);
-                }
-            }
-        }
-
-        internal static void SetEnabled(Behaviour b, bool value)
-        {
-            if (b._enabled == value)
-            {
-                return;
-            }
-            b._enabled = value;
-            if (b._destroyed || b._gameObject == null)
-            {
-                return;
-            }
-            var mb = b as MonoBehaviour;
-            if (value)
-            {
-                if (b._awoken && !b._enabledCalled && CanActivate(b._gameObject))
-                {
-                    b._enabledCalled = true;
-                    if (mb != null)
-                    {
-                        Invoke(mb, GetMessages(mb).OnEnable);
-                    }
-                }
-            }
-            else if (b._enabledCalled)
-            {
-                b._enabledCalled = false;
-                if (mb != null)
-                {
-                    Invoke(mb, GetMessages(mb).OnDisable);
                 }
             }
         }
@@ -661,7 +594,7 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Destroys at once: OnDisable, OnDestroy (for awoken behaviours), then the object and its children are gone.</summary>
+        /// <summary>Destroys at once: OnDestroy (for awoken behaviours), then the object and its children are gone.</summary>
         internal static void DestroyNow(Object obj)
         {
             if (ReferenceEquals(obj, null) || obj._destroyed || RefusedAsset(obj))
@@ -688,16 +621,7 @@ namespace UnityEngine
             var c = obj as Component;
             if (c != null)
             {
-                var b = c as Behaviour;
                 var mb = c as MonoBehaviour;
-                if (b != null && b._enabledCalled)
-                {
-                    b._enabledCalled = false;
-                    if (mb != null)
-                    {
-                        Invoke(mb, GetMessages(mb).OnDisable);
-                    }
-                }
                 if (mb != null)
                 {
                     StopCoroutines(mb);

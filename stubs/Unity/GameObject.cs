@@ -103,7 +103,7 @@ namespace UnityEngine
             get => _isAsset || _scene == null ? default(Scene) : new Scene(_scene.handle);
         }
 
-        /// <summary>Activating runs Awake and OnEnable below; deactivating runs OnDisable and stops coroutines.</summary>
+        /// <summary>Activating runs Awake below; deactivating stops coroutines.</summary>
         public void SetActive(bool value)
         {
             if (_activeSelf == value)
@@ -128,7 +128,7 @@ namespace UnityEngine
             return (T)AddComponent(typeof(T));
         }
 
-        /// <summary>Adds a fresh component; Awake and OnEnable run at once when the object is active.</summary>
+        /// <summary>Adds a fresh component; Awake runs at once when the object is active.</summary>
         public Component AddComponent(Type componentType)
         {
             if (componentType == null || !typeof(Component).IsAssignableFrom(componentType) || componentType.IsAbstract)

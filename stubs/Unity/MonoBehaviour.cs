@@ -1,30 +1,25 @@
-// Stand-in for Unity's UnityEngine.Behaviour and MonoBehaviour: the enabled flag (OnEnable/OnDisable) and coroutines (Coroutine, WaitForSeconds).
+// Stand-in for Unity's UnityEngine.Behaviour and MonoBehaviour: lifecycle methods and coroutines (Coroutine, WaitForSeconds).
 namespace UnityEngine
 {
     using System.Collections;
     using System.Collections.Generic;
 
-    /// <summary>A component that can be enabled and disabled.</summary>
+    /// <summary>A component that can be enabled; nothing here disables one.</summary>
     public class Behaviour : Component
     {
-        internal bool _enabled = true;
-        internal bool _enabledCalled;
-
-        /// <summary>Changing it on an active object runs OnEnable or OnDisable.</summary>
         public bool enabled
         {
-            get => _enabled;
-            set => Engine.SetEnabled(this, value);
+            get => true;
         }
 
         public bool isActiveAndEnabled
         {
-            get => _enabled && _gameObject != null && _gameObject.activeInHierarchy;
+            get => _gameObject != null && _gameObject.activeInHierarchy;
         }
     }
 
-    /// <summary>Base of scripts: lifecycle methods (Awake, OnEnable, Start, Update, LateUpdate, OnDisable, OnDestroy,
-    /// OnApplicationPause) are found by name and called by the engine; coroutines run on it.</summary>
+    /// <summary>Base of scripts: lifecycle methods (Awake, Start, Update, OnDestroy, OnApplicationPause)
+    /// are found by name and called by the engine; coroutines run on it.</summary>
     public class MonoBehaviour : Behaviour
     {
         /// <summary>Runs the routine at once up to its first yield, then once per frame after Update.

@@ -190,10 +190,6 @@ namespace UnityEngine
                 ((Transform)dst).CopyLocalFrom((Transform)src);
                 return;
             }
-            if (src is Behaviour)
-            {
-                ((Behaviour)dst)._enabled = ((Behaviour)src)._enabled;
-            }
             for (Type t = src.GetType(); t != null && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
             {
                 if (t == typeof(MonoBehaviour))

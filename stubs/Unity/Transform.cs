@@ -125,7 +125,7 @@ namespace UnityEngine
         }
 
         /// <summary>With worldPositionStays the world position, rotation and scale are kept, else the local ones.
-        /// The object moves to its new root's scene; activation changes run OnEnable/OnDisable.</summary>
+        /// The object moves to its new root's scene.</summary>
         public void SetParent(Transform p, bool worldPositionStays)
         {
             if (p == _parent)
