@@ -23,17 +23,18 @@ namespace Placeholders
         }
 
         /// <summary>
-        /// The root of a scene: a GameObject named after the scene at the screen centre with the
-        /// screen component and an Animator, and a child "Canvas" (640 x 1136) for the UI. The
+        /// The root of a scene: a GameObject named after the scene at the world origin with the
+        /// screen component and an Animator, and a child "Canvas" (640 x 1136) at the screen centre
+        /// for the UI. The
         /// canvas of a scene shown over another (a dialog, a splash) has a full-screen collider:
         /// it covers what is beneath.
         /// </summary>
         private static T SceneRoot<T>(string sceneName, out Transform canvas) where T : SceneScreen
         {
-            var root = Child(null, sceneName, ScreenWidth / 2f, ScreenHeight / 2f);
+            var root = Child(null, sceneName, 0f, 0f);
             var screen = root.AddComponent<T>();
             screen.Animator = root.AddComponent<Animator>();
-            var canvasRect = RectChild(root.transform, "Canvas", 0f, 0f, ScreenWidth, ScreenHeight);
+            var canvasRect = RectChild(root.transform, "Canvas", ScreenWidth / 2f, ScreenHeight / 2f, ScreenWidth, ScreenHeight);
             screen.Canvas = canvasRect.gameObject.AddComponent<Canvas>();
             if (!(screen is StartScreen || screen is Gameplay))
             {
