@@ -1,8 +1,23 @@
+using UnityEngine.SceneManagement;
+
 /// <summary>
 /// Loads a scene over a holder screen: the holder plays its clip (then IsHided is set) while the
 /// new scene plays its own.
 /// </summary>
-public class TemporaryInTransition : SceneTransition
+public class TemporaryInTransition : HolderTransition
+{
+    public TemporaryInTransition(string sceneName, SceneScreen holder, string holderClip, string clip, object data = null, SceneLoadedHandler onCompleted = null, string audioKey = null)
+        : base(holder, holderClip, clip, true)
+    {
+        Setup(sceneName, default(Scene), data, onCompleted, audioKey);
+    }
+}
+
+/// <summary>
+/// A scene's clip played while a holder screen plays its own; the holder is hidden when its clip
+/// ends, or shown again when they start.
+/// </summary>
+public abstract class HolderTransition : SceneTransition
 {
     private readonly SceneScreen _holder;
 
@@ -10,18 +25,18 @@ public class TemporaryInTransition : SceneTransition
 
     private readonly string _clipName;
 
+    private readonly bool _hide;
+
     private ClipRun _holderClip;
 
     private ClipRun _clip;
 
-    private bool _hidden;
-
-    public TemporaryInTransition(string sceneName, SceneScreen holder, string holderClip, string clip, object data = null, SceneLoadedHandler onCompleted = null, string audioKey = null)
+    protected HolderTransition(SceneScreen holder, string holderClip, string clip, bool hide)
     {
-        Setup(sceneName, default(UnityEngine.SceneManagement.Scene), data, onCompleted, audioKey);
         _holder = holder;
         _holderClipName = holderClip;
         _clipName = clip;
+        _hide = hide;
     }
 
     public override void Update()
@@ -30,6 +45,8 @@ public class TemporaryInTransition : SceneTransition
 
         if (State == TransitionState.Ready)
         {
+            if (_holder != null && !_hide)
+                _holder.IsHided = false;
             _holderClip = new ClipRun(_holder != null ? _holder.Animator : null, _holderClipName);
             _clip = new ClipRun(_root != null ? _root.Animator : null, _clipName);
             State = TransitionState.Started;
@@ -41,12 +58,8 @@ public class TemporaryInTransition : SceneTransition
         // Both are read every frame, so each notices its own end.
         bool holderDone = _holderClip.Done;
         bool done = _clip.Done;
-        if (holderDone && !_hidden)
-        {
-            _hidden = true;
-            if (_holder != null)
-                _holder.IsHided = true;
-        }
+        if (holderDone && _hide && _holder != null)
+            _holder.IsHided = true;
 
         if (holderDone && done)
             State = TransitionState.Completed;
