@@ -143,6 +143,7 @@ public class StartScreenTests
     {
         using (var world = new World())
         {
+            world.SaveProfile(3);
             Hive.InAppPurchases.InAppPurchases.SetTestAnswer(true);
             try
             {
@@ -166,8 +167,21 @@ public class StartScreenTests
             world.Log.Clear();
             world.Play("tap PlayButton", "wait 2");
             Assert.True(world.Logged("Appodeal: Start(banner off, interstitial off, skippable video off, rewarded video on)"));
-            Assert.False(world.Logged("Tapdaq: Start"));
             Assert.False(world.Logged("Appodeal: ShowBanner"));
+
+            // no video on losing, no interstitial, no cross-promo
+            GameSession.Instance.Turns = 1;
+            world.Place(World.Find<Gameplay>().FiguresLine[0], 0, 0);
+            world.Run("tap CloseButton", "wait 2");
+            Assert.NotNull(World.Find<RoundLostSplash>());
+            AdHelper.ShowInterstitial();
+            AdHelper.ShowCrossPromoInterstitial();
+            bool? watched = null;
+            AdHelper.ShowSkippableVideo(res => watched = res);
+            Assert.False(watched);
+            Assert.Null(World.Find<CubesWaitScreen>());
+            Assert.False(world.Logged("Tapdaq:"));
+            Assert.False(world.Logged("Appodeal: ShowAd"));
         }
     }
 }

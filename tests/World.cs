@@ -27,6 +27,8 @@ public sealed class World : IDisposable
         // the services are static, as in an app that starts once
         Hive.GameCenter.GameCenter.Leaderboards.Clear();
         typeof(Hive.GameCenter.GameCenter).GetField("LeaderboardChanged", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+        // and so is the count of lost rounds that picks the ad shown on losing
+        typeof(Gameplay).GetField("_adType", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, 0);
         Hive.InAppPurchases.InAppPurchases.Products.Clear();
         AppProfile.Instance.Appodeal.EnableBanner = true;
         AppProfile.Instance.Appodeal.EnableInterstitial = true;

@@ -1,4 +1,4 @@
-// Stand-in for the Game Center plug-in (Hive.GameCenter): cloud scores come from <persistentDataPath>/leaderboards.txt, read by Synchronize.
+// Stand-in for the Game Center plug-in (Hive.GameCenter): cloud scores come from <persistentDataPath>/leaderboards.txt, read by Synchronize and again each time the app comes back from the background.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -28,9 +28,18 @@ namespace Hive.GameCenter
         /// <summary>Raised when a leaderboard's score changes.</summary>
         public static event LeaderboardChangedHandler LeaderboardChanged;
 
+        private static Watcher _watcher;
+
+        /// <summary>From now on the cloud scores are read again each time the app resumes.</summary>
         public static void Start()
         {
             Debug.Log("GameCenter: Start");
+            if (_watcher == null)
+            {
+                GameObject go = new GameObject("GameCenter");
+                UnityEngine.Object.DontDestroyOnLoad(go);
+                _watcher = go.AddComponent<Watcher>();
+            }
         }
 
         /// <summary>
@@ -99,6 +108,18 @@ namespace Hive.GameCenter
             }
 
             return scores;
+        }
+
+        /// <summary>Hidden: synchronizes when the app comes back, as the service does on its return.</summary>
+        private sealed class Watcher : MonoBehaviour
+        {
+            private void OnApplicationPause(bool paused)
+            {
+                if (!paused)
+                {
+                    Synchronize();
+                }
+            }
         }
     }
 }
