@@ -30,9 +30,10 @@ public class AdsTests
             world.Run("tap PlayButton", "wait 2");
             GameSession.Instance.Turns = 1;
             world.Place(World.Find<Gameplay>().FiguresLine[0], 0, 0);
-            world.Run("tap CloseButton", "wait 0.5");
+            world.Run("tap CloseButton", "wait 0.5", "tap ReplayButton");
             Assert.True(world.Logged("Appodeal: ShowAd(SkippableVideo)"));
             Assert.Equal("music off, sound off, waiting", Sound());
+            Assert.True(world.Logged("Touch ignored: ReplayButton (an ad covers the screen)"));
             world.Run("wait 1");
             Assert.Equal("music off, sound on", Sound());
 

@@ -1,4 +1,4 @@
-// Stand-in for the Appodeal ads plug-in (Hive.Ads.Appodeal): ads load at Start and play to the end after AdDuration of game time.
+// Stand-in for the Appodeal ads plug-in (Hive.Ads.Appodeal): ads load at Start and play to the end after AdDuration of game time, covering the app meanwhile.
 using System;
 using System.Collections;
 using UnityEngine;
@@ -98,9 +98,17 @@ namespace Hive.Ads
             _runner.StartCoroutine(Play(callback));
         }
 
+        /// <summary>True while an ad plays: it covers the app, so no touch reaches the game.</summary>
+        public static bool Playing
+        {
+            get { return _runner != null && _runner.Shown > 0; }
+        }
+
         private static IEnumerator Play(EventHandler<AppodealAdResult> callback)
         {
+            _runner.Shown++;
             yield return new WaitForSeconds(AdDuration);
+            _runner.Shown--;
             if (callback != null)
             {
                 callback(null, new AppodealAdResult(true));
@@ -128,6 +136,7 @@ namespace Hive.Ads
         /// <summary>Hidden timer: runs the ads' coroutines on a DontDestroyOnLoad object.</summary>
         private sealed class Runner : MonoBehaviour
         {
+            public int Shown;
         }
     }
 }

@@ -7,8 +7,8 @@ using UnityEngine.SceneManagement;
 namespace TouchScript
 {
     /// <summary>
-    /// Turns the host's taps and drags into gesture states. While <see cref="Enabled"/> is false,
-    /// every call logs "Touch ignored: &lt;object name&gt;" and does nothing.
+    /// Turns the host's taps and drags into gesture states. While <see cref="Enabled"/> is false
+    /// or an ad plays over the app, every call logs "Touch ignored: &lt;object name&gt;" and does nothing.
     /// </summary>
     public static class TouchManager
     {
@@ -134,12 +134,12 @@ namespace TouchScript
 
         private static bool Ignored(GameObject go)
         {
-            if (Enabled)
+            if (Enabled && !Hive.Ads.Appodeal.Playing)
             {
                 return false;
             }
 
-            Debug.Log("Touch ignored: " + (go != null ? go.name : "nothing"));
+            Debug.Log("Touch ignored: " + (go != null ? go.name : "nothing") + (Enabled ? " (an ad covers the screen)" : ""));
             return true;
         }
 
