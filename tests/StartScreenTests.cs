@@ -35,8 +35,8 @@ public class StartScreenTests
             Assert.True(world.Logged("GameCenter: ShowLeaderboards"));
             Assert.True(world.Logged("Application.OpenURL: " + AppProfile.Instance.GetApplicationReviewPageUrl()));
             var start = World.Find<StartScreen>();
-            string promo = start.PromoButton.Icon.CurrentSprite.name == "PromoIconHexy" ? PromoAds.App.Hexy.ToString() : PromoAds.App.Color6.ToString();
-            Assert.True(world.Logged("Application.OpenURL: https://play.google.com/store/apps/details?id=com.ixlaria." + promo.ToLowerInvariant()));
+            bool hexy = start.PromoButton.Icon.CurrentSprite.name == "PromoIconHexy";
+            Assert.True(world.Logged("Application.OpenURL: " + PromoAds.GetLink(hexy ? PromoAds.App.Hexy : PromoAds.App.Color6)));
             Assert.True(world.Logged("PurchaseProduct(com.example.puzzle.iap.noads) -> unpaid"));
             Assert.False(Player.Instance.IsNoAdsPurchased);
             Assert.True(start.RemoveAdsButton.gameObject.activeSelf);
