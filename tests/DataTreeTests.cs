@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.IO.Compression;
 using Hive;
 using Xunit;
 
@@ -42,6 +43,16 @@ public class DataTreeTests
         Assert.Equal(4000000000u, loaded.GetUInt32("a.u", 0));
         Assert.Equal(ulong.MaxValue, loaded.GetUInt64("a.ul", 0));
         Assert.NotNull(loaded.GetNode("audio.music"));
+
+        // read from a stream that can't seek, such as a compressed one
+        var packed = new MemoryStream();
+        using (var zip = new GZipStream(packed, CompressionMode.Compress, true))
+            tree.Serialize(new BinaryWriter(zip));
+        packed.Position = 0;
+        var unpacked = new DataTree();
+        unpacked.Deserialize(new BinaryReader(new GZipStream(packed, CompressionMode.Decompress)));
+        Assert.Equal(7, unpacked.GetInt32("Player.Level", 1));
+        Assert.Equal(ulong.MaxValue, unpacked.GetUInt64("a.ul", 0));
     }
 
     [Fact]

@@ -62,6 +62,10 @@ public class GameplayTests
             Program.Tap(figure.gameObject);
             Engine.Advance(1);
             Assert.Equal(0, Mathf.DeltaAngle(before.eulerAngles.z, figure.transform.rotation.eulerAngles.z), 1);
+
+            // a turn without the animation, as the tutorial and a new figure take, on a turned figure
+            figure.Rotate(1, false);
+            Assert.Equal(-90, Mathf.DeltaAngle(before.eulerAngles.z, figure.transform.rotation.eulerAngles.z), 1);
         }
     }
 
@@ -329,7 +333,11 @@ public class GameplayTests
             world.Place(gameplay.FiguresLine[0], 2, 2);
             string picture = Picture(gameplay);
 
-            world.Run("tap MenuButton", "wait 1", "tap ExitButton", "wait 3", "tap PlayButton", "wait 2");
+            world.Run("tap MenuButton", "wait 1", "tap ExitButton", "wait 3", "tap PlayButton", "wait 0.2");
+            // the restored line is as large as a generated one from the start
+            for (int i = 0; i < 3; i++)
+                Assert.Equal(0.8f, World.Find<Gameplay>().FiguresLine[i].transform.lossyScale.x, 2);
+            Engine.Advance(1.8f);
             Assert.Equal(picture, Picture(World.Find<Gameplay>()));
 
             // the app goes to the background and is killed there
@@ -339,6 +347,15 @@ public class GameplayTests
             GameSession.Instance = null;
             world.Play("tap PlayButton", "wait 2");
             Assert.Equal(picture, Picture(World.Find<Gameplay>()));
+
+            // a save that can't be read, with no backup: a fresh round
+            world.Run("tap MenuButton", "wait 1", "tap ExitButton", "wait 3");
+            string path = System.IO.Path.Combine(Application.persistentDataPath, "session.dat");
+            System.IO.File.WriteAllBytes(path, new byte[] { 1, 0 });
+            System.IO.File.Delete(path + ".bak");
+            world.Run("tap PlayButton", "wait 2");
+            Assert.Equal(Level.Instance.GetTurnsForLevel(3), GameSession.Instance.Turns);
+            Assert.Equal(2, GameSession.Instance.Targets.Count);
         }
     }
 }

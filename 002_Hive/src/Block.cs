@@ -195,7 +195,7 @@ public class Block : MonoBehaviour, IBinarySerializable
 		const float bounceTime = 0.3f;
 
 		// Pushed slightly forward so the raised top draws over neighbouring blocks during the
-		// bounce.
+		// bounce, and back at its end.
 		Top.transform.Translate(0, 0, -0.1f);
 		Top.RunTween(new Sequence(
 						new Delay(delay),
@@ -205,7 +205,8 @@ public class Block : MonoBehaviour, IBinarySerializable
 						new EaseElasticOut(
 							new Union(
 								new PositionBy(0, -12, 0, bounceTime),
-								new ColorTo(topColorTo, bounceTime, Tween.ColorChannels.RGB)), TweenConst.PI_DIV_4)));
+								new ColorTo(topColorTo, bounceTime, Tween.ColorChannels.RGB)), TweenConst.PI_DIV_4),
+						new InvokeAction(() => Top.transform.Translate(0, 0, 0.1f))));
 
 		Main.RunTween(new Sequence(
 						new Delay(delay),

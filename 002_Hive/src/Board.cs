@@ -148,10 +148,10 @@ public class Board : MonoBehaviour, IBinarySerializable
 		// Previous highlights are reset first; locked cells keep their pulsing lock colour.
 		for (var i = 0; i < _highlitedCells.Count; i++)
 		{
+			if (_highlitedCells[i].Content != null) _highlitedCells[i].Content.SetOpacity(1.0f);
+
 			if (_lockedCells != null && _lockedCells.Contains(_highlitedCells[i])) continue;
 			_highlitedCells[i].SetNormalColor(night);
-
-			if (_highlitedCells[i].Content != null) _highlitedCells[i].Content.SetOpacity(1.0f);
 		}
 		_highlitedCells.Clear();
 		_legitDrop = false;

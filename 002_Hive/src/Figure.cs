@@ -223,9 +223,8 @@ public class Figure : MonoBehaviour, IBinarySerializable
 		}
 		else
 		{
-			// Rotate adds to the current rotation, so this matches _currentAngle only when the
-			// figure starts unrotated.
-			transform.Rotate(0f, 0f, _currentAngle);
+			// Sets the absolute angle, as FixRotation does, whatever rotation the figure had.
+			transform.localRotation = Quaternion.Euler(0f, 0f, _currentAngle);
 			
 			Fix3D();
 		}	

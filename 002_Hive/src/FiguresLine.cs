@@ -283,6 +283,8 @@ public class FiguresLine : MonoBehaviour, IBinarySerializable
 			f.OnDrag += OnFigureDrag;
 
 			f.Deserialize(reader);
+			// Parenting kept the world scale; like a generated figure, it gets local scale 1.
+			f.transform.localScale = Vector3.one;
 
 			_figures.Add(f);
 		}

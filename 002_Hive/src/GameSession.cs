@@ -171,10 +171,8 @@ public class GameSession : IBinarySerializable
         // Check scene exist
         if (Storage.FileExists(GameSession.FILE_NAME))
         {
-            // Load from save
-            Instance.LoadFromSave();
-            // True means a save file exists, even if reading it failed and only logged an error.
-            return true;
+            // Load from save; false when neither the file nor its backup could be read
+            return Instance.LoadFromSave();
         }
         else
         {
@@ -185,16 +183,19 @@ public class GameSession : IBinarySerializable
     /// <summary>
     /// Loads the session from the save file.
     /// </summary>
-    private void LoadFromSave()
+    private bool LoadFromSave()
     {
-        // If loading fails, the session keeps whatever fields were read before the failure.
+        // If loading fails, the caller starts the round afresh.
         if (!Storage.LoadBinary(GameSession.FILE_NAME, Instance))
         {
             // Load from backup failed too, 
             // retry game is impossible, 
             // switch to the main menu
             Debug.LogError("Backup corrupted too, so we just loading the main menu. Sorry for that :(");
+            return false;
         }
+
+        return true;
     }
 
 

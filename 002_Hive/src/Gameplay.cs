@@ -869,6 +869,8 @@ public class Gameplay : SceneScreen, IBinarySerializable
 
     private void TutorialThirdPhase(Figure figure)
     {
+        figure.OnRotated -= TutorialThirdPhase;
+
         // Destroy the placeholder lock and hand the lock to the figure the player must now place.
         var fig = _lockedFigure;
         Destroy(fig.gameObject);

@@ -342,8 +342,10 @@ namespace Hive
             int count = stream.ReadInt32();
             for (int i = 0; i < count; i++)
             {
-                // PeekChar decodes a character, so -1 detects end of stream only between entries.
-                if (stream.PeekChar() == -1)
+                // -1 means the stream ended before the entry; unlike PeekChar, this works on
+                // streams that can't seek too.
+                int type = stream.BaseStream.ReadByte();
+                if (type == -1)
                 {
                     UnityEngine.Debug.LogError("Data corrupted");
                     return false;
@@ -353,7 +355,7 @@ namespace Hive
                 object Value = null;
 
                 // A type byte outside the enum reaches the default branch and throws.
-                DataTypes dtype = (DataTypes)stream.ReadByte();
+                DataTypes dtype = (DataTypes)type;
                 key = stream.ReadString();
 
                 switch (dtype)
