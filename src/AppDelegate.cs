@@ -83,7 +83,7 @@ public class AppDelegate : AppDelegateBase
     };
 
     // load startup scene
-    SceneManager.Instance.LoadScene( new AnimationInTransition( "StartScreen" ) );
+    SceneManager.Instance.LoadScene( new AnimationInTransition( Scenes.StartScreen ) );
   }
 
   /// <summary>
@@ -97,10 +97,10 @@ public class AppDelegate : AppDelegateBase
     if (gameplay != null)
     {
       // we are at gameplay scene
-      DialogManager.Instance.CloseAll( "Message", false );
+      DialogManager.Instance.CloseAll( Dialogs.Message, false );
 
       DialogManager.Instance.QueueDialog(
-        new DialogIntention<MessageInTransition, MessageOutTransition>( "Message", "Hooray!\nWe have found your old save!" + "\n\nYou will be moved to round " + score, ( d, res ) =>
+        new DialogIntention<MessageInTransition, MessageOutTransition>( Dialogs.Message, "Hooray!\nWe have found your old save!" + "\n\nYou will be moved to round " + score, ( d, res ) =>
         {
           // update round for gameplay
           UpdateRoundFromLb(score);
@@ -126,7 +126,7 @@ public class AppDelegate : AppDelegateBase
 
             // reload gameplay
             SceneManager.Instance.SwitchScene( new AnimationOutTransition( roundLostSplash.gameObject.scene ),
-                                               new AnimationInTransition( "Gameplay" ),
+                                               new AnimationInTransition( Scenes.Gameplay ),
                                                SceneManager.TransitionType.Queued );
             // When the round-lost splash is open, gameplay is unloaded at once and the switch
             // starts from the splash scene. Returning here skips the normal reload below.
@@ -135,7 +135,7 @@ public class AppDelegate : AppDelegateBase
 
           // reload gameplay
           SceneManager.Instance.SwitchScene( new GameplayOutTransition( gameplay, null, null, null ),
-                                             new AnimationInTransition( "Gameplay" ),
+                                             new AnimationInTransition( Scenes.Gameplay ),
                                              SceneManager.TransitionType.Queued );
           return;
         }, "CANCELED" ) );
@@ -161,7 +161,7 @@ public class AppDelegate : AppDelegateBase
     }
 
     // delete generated session
-    Storage.Delete( "session.dat" );
+    Storage.Delete( GameSession.FILE_NAME );
     // The saved session and the live instance are both dropped, so the old round's board is not
     // resumed at the new level.
     GameSession.Instance = null;

@@ -387,7 +387,7 @@ public class Board : MonoBehaviour, IBinarySerializable
 			}
 		}
 
-		SoundManager.Instance.PlaySfx("Audio/SFX/field_appears");
+		SoundManager.Instance.PlaySfx(SFX.BoardAppears);
 	}
 
 	public void AnimateOut()

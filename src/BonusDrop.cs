@@ -109,14 +109,14 @@ public class BonusDrop : MonoBehaviour
         // drop is reparented under the dialog's Back.
         DialogManager.Instance.OpenDialog(
             new DialogIntention<AnimationInTransition, AnimationOutTransition>(
-                "BonusCleaner",
+                Dialogs.BonusCleaner,
                 this,
                 (d, res) => {
                     if (res == "POSITIVE" && OnUnpacked != null)
                         OnUnpacked(this, EventArgs.Empty);
                 }, "CANCELED",
                 s => transform.SetParent(s.GetRootComponent<BonusCleanerDialog>().Back), postLoadHandler: null,
-                sfx: "Audio/SFX/parachute_bonus_caught"));
+                sfx: SFX.BonusDropTapped));
     }
 
     private void Dlg_OnExit(Dialog d, string res)

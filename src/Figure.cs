@@ -124,7 +124,7 @@ public class Figure : MonoBehaviour, IBinarySerializable
 			// Reached only when the session allows rotation and CanBeRotated is set; OnRotated
 			// fires after the turn has started.
 			Rotate();	
-			SoundManager.Instance.PlaySfx("Audio/SFX/rotate_tile");
+			SoundManager.Instance.PlaySfx(SFX.RotateFigure);
 
 			if (OnRotated != null)
 				OnRotated(this);

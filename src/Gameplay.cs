@@ -140,7 +140,7 @@ public class Gameplay : SceneScreen, IBinarySerializable
 
     private void OnMenuButtonPressed(object sender, System.EventArgs e)
     {
-        DialogManager.Instance.OpenDialog(new DialogIntention<AnimationInTransition, AnimationOutTransition>("Options", true, (d, a) =>
+        DialogManager.Instance.OpenDialog(new DialogIntention<AnimationInTransition, AnimationOutTransition>(Dialogs.Options, true, (d, a) =>
         {
             switch (a)
             {
@@ -152,7 +152,7 @@ public class Gameplay : SceneScreen, IBinarySerializable
 
                     SceneManager.Instance.SwitchScene(
                         new GameplayOutTransition(this),
-                        new AnimationInTransition("StartScreen"),
+                        new AnimationInTransition(Scenes.StartScreen),
                         SceneManager.TransitionType.Popup);
                     break;
                 default:
@@ -192,7 +192,7 @@ public class Gameplay : SceneScreen, IBinarySerializable
             case Gesture.GestureState.Ended:
                 if (Board.TryToSetFigure(figure))
                 {
-                    SoundManager.Instance.PlaySfx(figure.IsCleaner ? "Audio/SFX/tile_kicker" : SFX.PlaceFigure);
+                    SoundManager.Instance.PlaySfx(figure.IsCleaner ? SFX.PlaceCleaner : SFX.PlaceFigure);
 
                     FiguresLine.RemoveFigure(figure);
                     Destroy(figure.gameObject);
@@ -251,7 +251,7 @@ public class Gameplay : SceneScreen, IBinarySerializable
 
                                         if (GameSession.Instance.Targets[targetsIDx[t]].Value == 0 && GameSession.Instance.AllTargets > 0)
                                         {
-                                            SoundManager.Instance.PlaySfx("Audio/SFX/figure_assembled");
+                                            SoundManager.Instance.PlaySfx(SFX.TargetCleared);
                                         }
                                     }),
                                     new EaseElasticOut(new ScaleTo(1f, 0.4f, Axes.XY), Mathf.PI * 0.25f),
@@ -286,7 +286,7 @@ public class Gameplay : SceneScreen, IBinarySerializable
                                             // newMedal stays -1 when no medal is earned. That
                                             // picks the plain splash animation, and a medal index
                                             // picks the medal one.
-                                            SceneManager.Instance.LoadScene(new AnimationInTransition("RoundUpSplash", newMedal, newMedal < 0 ? "AnimationIn" : "MedalIn", (scene) =>
+                                            SceneManager.Instance.LoadScene(new AnimationInTransition(Scenes.RoundUpSplash, newMedal, newMedal < 0 ? "AnimationIn" : "MedalIn", (scene) =>
                                             {
                                                 // Ждём, пока игрок прочитает сообщение о новой медали
 
@@ -325,7 +325,7 @@ public class Gameplay : SceneScreen, IBinarySerializable
                                                     })));
                                             }));
 
-                                            SoundManager.Instance.PlaySfx("Audio/SFX/all_targets_ok");
+                                            SoundManager.Instance.PlaySfx(SFX.AllTargetsCleared);
                                         }
                                     })
                                     ));
@@ -340,7 +340,7 @@ public class Gameplay : SceneScreen, IBinarySerializable
                             if (OnTargetAssebled != null) OnTargetAssebled(targets[i]);
                         }
 
-                        SoundManager.Instance.PlaySfx("Audio/SFX/one_figure_assembled");
+                        SoundManager.Instance.PlaySfx(SFX.TargetAssembled);
                     }
 
                     // Turns is decremented after CheckLevelUp, so finishing the last target on the
@@ -360,7 +360,7 @@ public class Gameplay : SceneScreen, IBinarySerializable
                 {
                     // Failed placement sends the figure back to the line and costs no turn.
                     FiguresLine.ReturnToTheLine(figure);
-                    SoundManager.Instance.PlaySfx("Audio/SFX/error");
+                    SoundManager.Instance.PlaySfx(SFX.WrongMove);
                 }
                 Board.HighlightFigure(null);
                 break;
@@ -377,7 +377,7 @@ public class Gameplay : SceneScreen, IBinarySerializable
     {
         var drop = Instantiate(Prefabs.BonusDrop);
         drop.OnUnpacked += OnBonusDropUnpacked;
-        SoundManager.Instance.PlaySfx("Audio/SFX/parachute_bonus");
+        SoundManager.Instance.PlaySfx(SFX.BonusDropAppears);
     }
 
     private static int _adType = 0;
@@ -552,7 +552,7 @@ public class Gameplay : SceneScreen, IBinarySerializable
             if (AdHelper.HasRewardedVideo &&
                 !GameSession.Instance.VideoContinueUsed)
             {
-                DialogManager.Instance.OpenDialog(new DialogIntention<AnimationInTransition, AnimationOutTransition>("MovesOut", null, (d, a) =>
+                DialogManager.Instance.OpenDialog(new DialogIntention<AnimationInTransition, AnimationOutTransition>(Dialogs.MovesOut, null, (d, a) =>
                 {
                     if (a == "POSITIVE")
                     {
@@ -613,15 +613,15 @@ public class Gameplay : SceneScreen, IBinarySerializable
         // The session is dropped and its save file deleted before the lose splash appears. This
         // means a restart or app pause cannot bring back the lost round.
         GameSession.Instance = null;
-        Storage.Delete("session.dat");
-        SceneManager.Instance.LoadScene(new TemporaryInTransition("LoseSplash", this, "AnimationOut", "AnimationIn", null, (scene) =>
+        Storage.Delete(GameSession.FILE_NAME);
+        SceneManager.Instance.LoadScene(new TemporaryInTransition(Scenes.LoseSplash, this, "AnimationOut", "AnimationIn", null, (scene) =>
         {
             RoundLostSplash splash = Help.GetRootComponent<RoundLostSplash>(scene);
             splash.ExitButton.OnPressed += OnExitPressed;
             splash.ReplayButton.OnPressed += OnRestartPressed;
             splash.Medal.Button.OnPressed += OnMedalPressed;
             _roundLostSplash = scene;
-        }, "Audio/SFX/game_lost"));
+        }, SFX.RoundLost));
 
         GameAnalytics.NewProgressionEvent(GAProgressionStatus.Fail, "Round " + Player.Instance.Level.ToString("000"));
     }
@@ -649,7 +649,7 @@ public class Gameplay : SceneScreen, IBinarySerializable
         SceneManager.Instance.UnloadScene(new ImmediateSceneTransition(gameObject.scene));
         SceneManager.Instance.SwitchScene(
             new AnimationOutTransition(_roundLostSplash),
-            new AnimationInTransition("StartScreen"),
+            new AnimationInTransition(Scenes.StartScreen),
             SceneManager.TransitionType.Single);
     }
 
@@ -659,10 +659,10 @@ public class Gameplay : SceneScreen, IBinarySerializable
 
         SceneManager.Instance.SwitchScene(
             new AnimationOutTransition(_roundLostSplash),
-            new AnimationInTransition("StartScreen", null, "ShowForMedals",
+            new AnimationInTransition(Scenes.StartScreen, null, "ShowForMedals",
             (scene) =>
             {
-                SceneManager.Instance.LoadScene(new AnimationInTransition("Medals"));
+                SceneManager.Instance.LoadScene(new AnimationInTransition(Scenes.Medals));
             }),
             SceneManager.TransitionType.Single);
     }

@@ -63,6 +63,6 @@ public class MedalView : MonoBehaviour
 
     // Pressing a medal already earned does nothing.
     if (Player.Instance.Level < Score)
-      DialogManager.Instance.QueueDialog( new DialogIntention<MessageInTransition, MessageOutTransition>( "Message", string.Format( "Unlock level {0} to get this medal!", Score ), null, "CANCELED" ) );
+      DialogManager.Instance.QueueDialog( new DialogIntention<MessageInTransition, MessageOutTransition>( Dialogs.Message, string.Format( "Unlock level {0} to get this medal!", Score ), null, "CANCELED" ) );
   }
 }

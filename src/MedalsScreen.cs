@@ -57,7 +57,7 @@ public class MedalsScreen : SceneScreen
                 UnityEngine.Object.FindObjectOfType<StartScreen>(),
                 "ReturnFromMedals",
                 "AnimationOut",
-                audioKey: "Audio/SFX/main_menu_appears"
+                audioKey: SFX.StartScreen
                 )
             );
     }

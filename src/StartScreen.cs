@@ -113,10 +113,10 @@ public class StartScreen : SceneScreen
         Player.Instance.OnLevelChanged += this.OnLevelChanged;
 
         // Play music
-        SoundManager.Instance.PlayMusic("Audio/BGM/Cubica_MenuTheme_V2");
+        SoundManager.Instance.PlayMusic(BGM.StartScreen);
         // The SFX also plays when the screen returns from medals, through that transition's audio
         // key.
-        SoundManager.Instance.PlaySfx("Audio/SFX/main_menu_appears");
+        SoundManager.Instance.PlaySfx(SFX.StartScreen);
 
         // Version
         this.VersionText.Text = "v " + AppProfile.Instance.ProductVersion;
@@ -232,7 +232,7 @@ public class StartScreen : SceneScreen
                 this.gameObject.scene
                 ),
             new AnimationInTransition(
-                "Gameplay"
+                Scenes.Gameplay
                 ),
             SceneManager.TransitionType.Sequently);
     }
@@ -247,7 +247,7 @@ public class StartScreen : SceneScreen
         // The medals scene loads on top while this screen only hides, which is why MedalsScreen
         // can find it again on return.
         SceneManager.Instance.LoadScene(
-            new TemporaryInTransition("Medals", this, "HideForMedals", "AnimationIn", audioKey: "Audio/SFX/medals")
+            new TemporaryInTransition(Scenes.Medals, this, "HideForMedals", "AnimationIn", audioKey: SFX.MedalsScreen)
             );
     }
 
@@ -283,7 +283,7 @@ public class StartScreen : SceneScreen
         // "CANCELED" is passed as the fourth argument.
         DialogManager.Instance.OpenDialog(new DialogIntention<AnimationInTransition, AnimationOutTransition>
             (
-                "Options",
+                Dialogs.Options,
                 null,
                 (Dialog d, string res) =>
                 {
