@@ -88,7 +88,7 @@ public class Board : MonoBehaviour, IBinarySerializable
 		}
 
 		// Fraction of the 100 cells that hold a block, from 0 to 1.
-		return n / 100;
+		return n / (N * N);
 	}
 
 	public void LockCells(List<Point2> coords = null)

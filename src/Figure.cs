@@ -46,7 +46,7 @@ public class Figure : MonoBehaviour, IBinarySerializable
 	// в виде мартицы
 	// Always must be = 3x3. Rotation and calculations for all coords depends on this value
 	[SerializeField, HideInInspector]
-	Block[] _matrix = new Block[9];
+	Block[] _matrix = new Block[N * N];
 
 	// Текущий поворот блока - для того, чтобы точно поставить фигуру в нужный угол
 	// если она была повёрнута слегка не на нужный угол
@@ -84,7 +84,7 @@ public class Figure : MonoBehaviour, IBinarySerializable
 			if (_matrix == null)
 				return;
 
-			for (int i = 0; i < 9; i++)
+			for (int i = 0; i < N * N; i++)
 			{
 				if (_matrix[i] != null)
 					_matrix[i].Color = _color;
@@ -111,7 +111,7 @@ public class Figure : MonoBehaviour, IBinarySerializable
 		var c = gameObject.AddComponent<BoxCollider2D>();
 		// 58 units per cell, so 3 cells give a 174 x 174 box that covers the whole matrix
 		// whichever cells are filled; as a trigger it only catches touches.
-		c.size = new Vector2(58f * N, 58f * N);
+		c.size = new Vector2(Block.SIZE * N, Block.SIZE * N);
 		c.isTrigger = true;
 
 		// Вешаем хэндлеры
@@ -158,7 +158,7 @@ public class Figure : MonoBehaviour, IBinarySerializable
 	public void AssembleFromBlocks(Block[,] blocks)
 	{
 		// Удаляем неиспользуемые блоки
-		for (int i = 0; i < 9; i++)
+		for (int i = 0; i < N * N; i++)
 		{
 			// Old blocks are destroyed before the new ones are taken; blocks is indexed [x, y].
 			if (_matrix[i] != null)
@@ -241,14 +241,14 @@ public class Figure : MonoBehaviour, IBinarySerializable
 	// ======================================================
 	void MarkBlocksInAction(bool inAction = true)
 	{
-		for (int i = 0; i < 9; i++)
+		for (int i = 0; i < N * N; i++)
 			if (_matrix[i] != null)
 				_matrix[i].InAction = inAction;
 	}
 
 	void Fix3D()
 	{
-		for (int i = 0; i < 9; i++)
+		for (int i = 0; i < N * N; i++)
 			if (_matrix[i] != null)
 				_matrix[i].Fix3D();
 	}
@@ -294,8 +294,8 @@ public class Figure : MonoBehaviour, IBinarySerializable
 			for (int j = 0; j < N; j++)
 				if (this[j, i] != null)
 				{
-					this[j, i].transform.localPosition = new Vector3(1 * 58 * j - (58f * (maxX / 2f)),
-						1 * 58 * i - (58f * (maxY / 2f)),
+					this[j, i].transform.localPosition = new Vector3(Block.SIZE * j - (Block.SIZE * (maxX / 2f)),
+						Block.SIZE * i - (Block.SIZE * (maxY / 2f)),
 						0f);
 				}
 	}
@@ -342,15 +342,15 @@ public class Figure : MonoBehaviour, IBinarySerializable
 	public void Wave()
 	{
 		// 0.05 s delay per diagonal step: cell (2, 2) starts 0.2 s after (0, 0).
-		for (int i = 0; i < 3; i++)
-			for (int j = 0; j < 3; j++)
+		for (int i = 0; i < N; i++)
+			for (int j = 0; j < N; j++)
 				if (this[j, i] != null)
 					this[j, i].VerticalBounce((j + i) * 0.05f);
 	}
 
 	public void AnimateOut()
 	{
-		for (int i = 0; i < 9; i++)
+		for (int i = 0; i < N * N; i++)
 			if (_matrix[i] != null)
 				_matrix[i].AnimateOut();
 	}
@@ -365,7 +365,7 @@ public class Figure : MonoBehaviour, IBinarySerializable
 	public void Serialize(BinaryWriter writer)
 	{
 		// Маска
-		for (int i = 0; i < 9; i++)
+		for (int i = 0; i < N * N; i++)
 			writer.Write((bool)(_matrix[i] != null));
 
 		// The order must match Deserialize: mask, colour as int32, angle as int32, 17 bytes in
@@ -378,7 +378,7 @@ public class Figure : MonoBehaviour, IBinarySerializable
 	public void Deserialize(BinaryReader reader)
 	{
 		// Маска
-		for (int i = 0; i < 9; i++)
+		for (int i = 0; i < N * N; i++)
 			if (reader.ReadBoolean())
 			{
 				// Only the mask is stored; blocks are rebuilt from the shared prefab. Expects a

@@ -254,7 +254,7 @@ public class Gameplay : SceneScreen, IBinarySerializable
                                             SoundManager.Instance.PlaySfx(SFX.TargetCleared);
                                         }
                                     }),
-                                    new EaseElasticOut(new ScaleTo(1f, 0.4f, Axes.XY), Mathf.PI * 0.25f),
+                                    new EaseElasticOut(new ScaleTo(1f, 0.4f, Axes.XY), TweenConst.PI_DIV_4),
                                     new InvokeAction(() =>
                                     {
                                         // Only the last flying target's animation finishes the
@@ -559,7 +559,7 @@ public class Gameplay : SceneScreen, IBinarySerializable
                         // Если морганец посмотрел ролик: +5 ходов, фигура-чистильщик,
                         // запоминаем что морганцу уже была предложена эта реклама
 
-                        GameSession.Instance.Turns += 5;
+                        GameSession.Instance.Turns += Const.MOVES_VIDEO_BONUS;
                         FiguresLine.GenerateCleaner(true);
                         GameSession.Instance.VideoContinueUsed = true;
                         // Считаем сколько раз показали морганцу дополнительные ходы
