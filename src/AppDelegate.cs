@@ -177,7 +177,6 @@ public class AppDelegate : AppDelegateBase
   protected override void OnPause()
   {
     // save player
-    Player player = Player.Instance;
-    player.Save(true);
+    Player.Instance.Save(true);
   }
 }

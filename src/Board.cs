@@ -35,7 +35,7 @@ public class Board : MonoBehaviour, IBinarySerializable
 		{
 			for (var j = 0; j < N; j++)
 			{
-				var cell = (Cell)Instantiate(Prefabs.Cell);
+				var cell = Instantiate(Prefabs.Cell);
 				cell.name = string.Format("Cell [{0}, {1}]", j, i);
 				cell.transform.parent = transform;
 				cell.transform.localScale = Vector3.one;

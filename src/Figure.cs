@@ -366,7 +366,7 @@ public class Figure : MonoBehaviour, IBinarySerializable
 	{
 		// Маска
 		for (int i = 0; i < N * N; i++)
-			writer.Write((bool)(_matrix[i] != null));
+			writer.Write(_matrix[i] != null);
 
 		// The order must match Deserialize: mask, colour as int32, angle as int32, 17 bytes in
 		// all.
@@ -383,7 +383,7 @@ public class Figure : MonoBehaviour, IBinarySerializable
 			{
 				// Only the mask is stored; blocks are rebuilt from the shared prefab. Expects a
 				// fresh figure with an empty matrix.
-				_matrix[i] = (Block)Instantiate(Prefabs.Block);
+				_matrix[i] = Instantiate(Prefabs.Block);
 				_matrix[i].transform.parent = transform;
 			}
 

@@ -165,7 +165,7 @@ public class FiguresLine : MonoBehaviour, IBinarySerializable
 	{		
 		// A booster takes the cleaner prefab; otherwise a random shape is painted in the cleaner
 		// colour.
-		GenerateFigure(-1, booster ? (Figure)Instantiate(Prefabs.Cleaner) : null, Block.ColorType.Cleaner);
+		GenerateFigure(-1, booster ? Instantiate(Prefabs.Cleaner) : null, Block.ColorType.Cleaner);
 	}
 
 	/// <summary>

@@ -255,7 +255,7 @@ public class GameSession : IBinarySerializable
     public void Deserialize(BinaryReader reader)
     {
         // Load VERSION
-        Version version = (reader.ReadString()).ToVersion();
+        Version version = reader.ReadString().ToVersion();
 
         // Load turns
         this.Turns = reader.ReadInt32();

@@ -234,7 +234,7 @@ public class Gameplay : SceneScreen, IBinarySerializable
                                     )),
                                 new InvokeAction(() =>
                                 {
-                                (TargetsView[targetsIDx[t]]).StopAllTweens();
+                                TargetsView[targetsIDx[t]].StopAllTweens();
                                 TargetsView[targetsIDx[t]].RunTween(new Sequence(
                                     new ScaleTo(0.8f, 0.1f, Axes.XY),
                                     new InvokeAction(() =>
@@ -828,8 +828,7 @@ public class Gameplay : SceneScreen, IBinarySerializable
 
         for (int i = 0; i < blocks.Length; i++)
         {
-            var b = blocks[i];
-            b.AnimateOut();
+            blocks[i].AnimateOut();
         }
     }
 
@@ -872,8 +871,7 @@ public class Gameplay : SceneScreen, IBinarySerializable
         figure.OnRotated -= TutorialThirdPhase;
 
         // Destroy the placeholder lock and hand the lock to the figure the player must now place.
-        var fig = _lockedFigure;
-        Destroy(fig.gameObject);
+        Destroy(_lockedFigure.gameObject);
 
         _lockedFigure = FiguresLine[0];
 

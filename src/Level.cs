@@ -214,7 +214,7 @@ public class Level : IXmlSerializable
 
 	public Figure GetFigure(Figure.Shape figure)
 	{
-		return (Figure)GameObject.Instantiate(Prefabs.Figures[figure]);
+		return GameObject.Instantiate(Prefabs.Figures[figure]);
 	}
 
 	public Figure GetFigure(bool rotate = true)
@@ -241,7 +241,7 @@ public class Level : IXmlSerializable
 
 
 		// Создаём новую фигуру
-		var f = (Figure)GameObject.Instantiate(Prefabs.Figures[figure]);
+		var f = GameObject.Instantiate(Prefabs.Figures[figure]);
 
 		// Рандомим поворот
 		if (rotate)

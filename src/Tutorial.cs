@@ -19,7 +19,7 @@ public static class Tutorial {
 		DialogHandler handler = (d, res) => {
 			Game.Instance.ActiveTouch = false;
 
-			var hand = (tk2dSprite)Object.Instantiate(Prefabs.Hand);
+			var hand = Object.Instantiate(Prefabs.Hand);
 			hand.transform.parent = figure.transform;
 			hand.transform.localPosition = new Vector3(0, 0, -1);
 			hand.transform.localScale = Vector3.one;
@@ -46,11 +46,11 @@ public static class Tutorial {
 
 					hand.RunTween(new Sequence(
 						new ColorTo(Palette.WhiteTransparent, 0.4f, ColorChannels.RGBA),
-						new InvokeAction((System.Action)(() => {
+						new InvokeAction(() => {
 							Object.Destroy(hand.gameObject);
 							Game.Instance.ActiveTouch = true;
 							if (callback != null) callback();
-						}))
+						})
 					));
 				})
 			));
@@ -60,7 +60,7 @@ public static class Tutorial {
 	}
 
 	public static tk2dSprite FirstPlayersMove(FiguresLine line, Board board) {
-		var hand = (tk2dSprite)Object.Instantiate(Prefabs.Hand);
+		var hand = Object.Instantiate(Prefabs.Hand);
 		hand.color = Palette.WhiteTransparent;
 
 		DialogHandler handler = (d, res) => {
@@ -82,7 +82,7 @@ public static class Tutorial {
 	}
 
 	public static tk2dSprite Rotation(FiguresLine line, Board board) {
-		var hand = (tk2dSprite)Object.Instantiate(Prefabs.Hand);
+		var hand = Object.Instantiate(Prefabs.Hand);
 		hand.color = Palette.WhiteTransparent;
 		GameSession.Instance.RotationEnabled = true;
 
@@ -102,7 +102,7 @@ public static class Tutorial {
 
 	public static tk2dSprite AssemblingTarget(FiguresLine line, Board board) {
 		GameSession.Instance.RotationEnabled = false;
-		var hand = (tk2dSprite)Object.Instantiate(Prefabs.Hand);
+		var hand = Object.Instantiate(Prefabs.Hand);
 		hand.color = Palette.WhiteTransparent;
 
 		DialogHandler handler = (d, res) => {
@@ -131,7 +131,7 @@ public static class Tutorial {
 	}
 
 	public static tk2dSprite SkippingTurn(Button skipButton) {
-		var hand = (tk2dSprite)Object.Instantiate(Prefabs.Hand);
+		var hand = Object.Instantiate(Prefabs.Hand);
 		hand.color = Palette.WhiteTransparent;
 
 		DialogHandler handler = (d, res) => {

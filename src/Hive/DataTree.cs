@@ -164,7 +164,7 @@ namespace Hive
             // ok
             if (entry.DataType == DataTypes.Node)
             {
-                return ((DataTreeNode)entry.DataObject);
+                return (DataTreeNode)entry.DataObject;
             }
 
             // overwr
