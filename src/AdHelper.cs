@@ -67,7 +67,7 @@ public static class AdHelper
   /// With no rewarded video loaded, the callback gets false at once, and sound and the wait screen
   /// are left alone.
   /// </summary>
-  public static void ShowRewaredVideo(System.Action<bool> callback)
+  public static void ShowRewardedVideo(System.Action<bool> callback)
   {
     if (!HasRewardedVideo)
     {

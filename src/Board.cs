@@ -17,7 +17,7 @@ public class Board : MonoBehaviour, IBinarySerializable
 	private Rect _worldArea;
 
 	private List<Cell> _lockedCells;
-	private List<Cell> _highlitedCells;
+	private List<Cell> _highlightedCells;
 	private bool _legitDrop;
 
 
@@ -56,7 +56,7 @@ public class Board : MonoBehaviour, IBinarySerializable
 		AnimateIn();
 
 		// Created after AnimateIn, so HighlightFigure must not run before Awake finishes.
-		_highlitedCells = new List<Cell>();
+		_highlightedCells = new List<Cell>();
 	}
 
 	public void Init()
@@ -131,11 +131,11 @@ public class Board : MonoBehaviour, IBinarySerializable
 		if (_lockedCells == null) return true;
 
 		// A drop passes only when the highlighted cells are exactly the locked cells.
-		if (_lockedCells.Count != _highlitedCells.Count) return false;
+		if (_lockedCells.Count != _highlightedCells.Count) return false;
 
 		for (var i = 0; i < _lockedCells.Count; i++)
 		{
-			if (!_highlitedCells.Contains(_lockedCells[i])) return false;
+			if (!_highlightedCells.Contains(_lockedCells[i])) return false;
 		}
 
 		return true;
@@ -146,14 +146,14 @@ public class Board : MonoBehaviour, IBinarySerializable
 		var night = Player.Instance.NightMode;
 
 		// Previous highlights are reset first; locked cells keep their pulsing lock colour.
-		for (var i = 0; i < _highlitedCells.Count; i++)
+		for (var i = 0; i < _highlightedCells.Count; i++)
 		{
-			if (_highlitedCells[i].Content != null) _highlitedCells[i].Content.SetOpacity(1.0f);
+			if (_highlightedCells[i].Content != null) _highlightedCells[i].Content.SetOpacity(1.0f);
 
-			if (_lockedCells != null && _lockedCells.Contains(_highlitedCells[i])) continue;
-			_highlitedCells[i].SetNormalColor(night);
+			if (_lockedCells != null && _lockedCells.Contains(_highlightedCells[i])) continue;
+			_highlightedCells[i].SetNormalColor(night);
 		}
-		_highlitedCells.Clear();
+		_highlightedCells.Clear();
 		_legitDrop = false;
 
 		if (figure == null) return;
@@ -170,7 +170,7 @@ public class Board : MonoBehaviour, IBinarySerializable
 				if (_worldArea.Contains(figure[k, j].transform.position))
 				{
 					var cell = FindCellAt(figure[k, j].transform.position);
-					_highlitedCells.Add(cell);
+					_highlightedCells.Add(cell);
 
 					// c counts the squares of the shape that may land, d all its squares; a drop
 					// is legitimate only when they are equal. A cleaner may hang over the edge or
@@ -188,30 +188,30 @@ public class Board : MonoBehaviour, IBinarySerializable
 
 		_legitDrop = (d == c);
 
-		for (var i = 0; i < _highlitedCells.Count; i++)
+		for (var i = 0; i < _highlightedCells.Count; i++)
 		{
 			if (figure.IsCleaner)
 			{
-				if (_highlitedCells[i].Content != null) _highlitedCells[i].Content.SetOpacity(0.15f);
+				if (_highlightedCells[i].Content != null) _highlightedCells[i].Content.SetOpacity(0.15f);
 			}
 			else
 			{
-				if (_lockedCells != null && _lockedCells.Contains(_highlitedCells[i])) continue;
-				_highlitedCells[i].SetHighlightColor(night, _legitDrop);
+				if (_lockedCells != null && _lockedCells.Contains(_highlightedCells[i])) continue;
+				_highlightedCells[i].SetHighlightColor(night, _legitDrop);
 			}
 		}
 	}
 
 	public bool TryToSetFigure(Figure figure)
 	{
-		if (!_legitDrop || _highlitedCells.Count == 0 || !CheckLocks()) return false;
+		if (!_legitDrop || _highlightedCells.Count == 0 || !CheckLocks()) return false;
 
 		var k = 0;
 		// Stays true only when a cleaner hit no block, which triggers the tutorial hint.
 		var wasEmpty = figure.IsCleaner;
 
 		// Walks the shape in the same row-by-row order as HighlightFigure so k lines up with
-		// _highlitedCells.
+		// _highlightedCells.
 		for (var i = 0; i < 3; i++)
 		{
 			for (var j = 0; j < 3; j++)
@@ -221,18 +221,18 @@ public class Board : MonoBehaviour, IBinarySerializable
 				if (figure.IsCleaner)
 				{
 					if (!_worldArea.Contains(figure[j, i].transform.position)) continue;
-					if (_highlitedCells[k].Content != null)
+					if (_highlightedCells[k].Content != null)
 					{
 						wasEmpty = false;
-						_highlitedCells[k].Content.AnimateOut();
-						Destroy(_highlitedCells[k].Content.gameObject, 1);
-						_highlitedCells[k].Content = null;
+						_highlightedCells[k].Content.AnimateOut();
+						Destroy(_highlightedCells[k].Content.gameObject, 1);
+						_highlightedCells[k].Content = null;
 					}
 					k++;
 				}
 				else
 				{
-					_highlitedCells[k].Content = figure[j, i];
+					_highlightedCells[k].Content = figure[j, i];
 					figure[j, i].Fix3D();
 					k++;
 				}

@@ -34,7 +34,7 @@ public class Gameplay : SceneScreen, IBinarySerializable
     private tk2dSprite              _hand;
 
     public event FigureHandler      OnFigureSet;
-    public event FigureHandler      OnTargetAssebled;
+    public event FigureHandler      OnTargetAssembled;
     public event VoidHandler        OnFigureSkipped;
 
     /// <summary>
@@ -337,7 +337,7 @@ public class Gameplay : SceneScreen, IBinarySerializable
 
                             // Raised as soon as the target is detected, not when its fly-away
                             // animation ends. The tutorial's end phase relies on this.
-                            if (OnTargetAssebled != null) OnTargetAssebled(targets[i]);
+                            if (OnTargetAssembled != null) OnTargetAssembled(targets[i]);
                         }
 
                         SoundManager.Instance.PlaySfx(SFX.TargetAssembled);
@@ -718,25 +718,25 @@ public class Gameplay : SceneScreen, IBinarySerializable
                     GameSession.Instance.Targets.Add(new Target(Help.Random.Next(1, 17), stepLevel * 2));
                     break;
                 default:
-                    int _pieces;
-                    int _points;
+                    int pieces;
+                    int points;
 
                     // Rounds 3, 4 and 5 get 2 shapes with 0, 1 and 3 extra points. From round 6 on
                     // there are 3 shapes with level - 3 extra points; round 6, for example, gets
                     // 3.
                     if (Player.Instance.Level <= 5)
                     {
-                        _pieces = 2;
+                        pieces = 2;
                         if (Player.Instance.Level < 5)
                         {
-                            _points = Player.Instance.Level - 3;
+                            points = Player.Instance.Level - 3;
                         }
-                        else { _points = Player.Instance.Level - 2; }
+                        else { points = Player.Instance.Level - 2; }
                     }
                     else 
                     { 
-                        _pieces = 3;
-                        _points = Player.Instance.Level - 3;
+                        pieces = 3;
+                        points = Player.Instance.Level - 3;
                     }
 
                     List<int> list = new List<int>();
@@ -750,19 +750,19 @@ public class Gameplay : SceneScreen, IBinarySerializable
                         list.Add(j);
                     }
 
-                    for (int i = 0; i < _pieces; i++)
+                    for (int i = 0; i < pieces; i++)
                     {
                         int index = Help.Random.Next(list.Count);
                         int shape = list[index];
 
                         // Removing the picked index keeps the shapes in one round distinct. This
-                        // requires jmax to be at least _pieces.
+                        // requires jmax to be at least pieces.
                         list.RemoveAt(index);
 
                         GameSession.Instance.Targets.Add(new Target(shape, stepLevel));
                     }
 
-                    for (int i = 0; i < _points; i++)
+                    for (int i = 0; i < points; i++)
                     {
                         // Each extra point raises a random target's required count by one
                         // stepLevel.
@@ -881,14 +881,14 @@ public class Gameplay : SceneScreen, IBinarySerializable
             _hand = null;
         }
 
-        OnTargetAssebled += TutorialEndPhase;
+        OnTargetAssembled += TutorialEndPhase;
         _hand = Tutorial.AssemblingTarget(FiguresLine, Board);
         _hand.transform.parent = transform;
     }
 
     private void TutorialEndPhase(Figure figure)
     {
-        OnTargetAssebled -= TutorialEndPhase;
+        OnTargetAssembled -= TutorialEndPhase;
         _lockedFigure = null;
         // Locks board cells as part of ending the main tutorial phase, before
         // Tutorial.FinishMainPhase runs.

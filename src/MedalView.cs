@@ -39,7 +39,7 @@ public class MedalView : MonoBehaviour
 
   void Start()
   {
-    SetNigntMode( Player.Instance.NightMode );
+    SetNightMode( Player.Instance.NightMode );
     Button.OnPressed += OnPressed;
   }
 
@@ -51,7 +51,7 @@ public class MedalView : MonoBehaviour
     Medal.SetSprite( string.Format( "Medal{0}{1}", medalNumber + 1, Player.Instance.Level < Score ? "Inactive" : string.Empty ) );
   }
 
-  public void SetNigntMode( bool dark )
+  public void SetNightMode( bool dark )
   {
     Top.SetSprite( dark ? "CaseDark" : "Case" );
     Back.SetSprite( dark ? "CaseBackDark" : "CaseBack" );

@@ -330,7 +330,7 @@ public class Player
             if (medals != null)
             {
                 for (int c = 0; c < medals.Length; ++c)
-                    medals[c].SetNigntMode(value);
+                    medals[c].SetNightMode(value);
             }
 
             Game.Instance.WorldCamera.backgroundColor = Instance.NightMode ? Palette.Night : Color.white;

@@ -40,10 +40,10 @@ public class RoundUpSplash : SceneScreen
         base.Start();
 
         // Fill
-        TextLabel num = (TextLabel)this.CurrentLevel.Content;
+        TextLabel levelLabel = (TextLabel)this.CurrentLevel.Content;
         // Shows the level after this round, one above the stored value; level 4 displays "5".
-        num.Text = (Player.Instance.Level + 1).ToString();
-        num.Update();
+        levelLabel.Text = (Player.Instance.Level + 1).ToString();
+        levelLabel.Update();
        
         tk2dSlicedSprite top = this.CurrentLevel.Top as tk2dSlicedSprite;
         tk2dSlicedSprite bottom = this.CurrentLevel.Bottom as tk2dSlicedSprite;
@@ -54,7 +54,7 @@ public class RoundUpSplash : SceneScreen
 
         // The sliced backgrounds grow to the text width plus 40 units of padding but never shrink
         // below their authored width; text 100 wide gives 140.
-        float w = num.Size.x + 40f;
+        float w = levelLabel.Size.x + 40f;
         top.dimensions = new Vector2(w < top.dimensions.x ? top.dimensions.x : w, top.dimensions.y);
         bottom.dimensions = new Vector2(w < bottom.dimensions.x ? bottom.dimensions.x : w, bottom.dimensions.y);
 

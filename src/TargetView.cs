@@ -33,7 +33,7 @@ public class TargetView : ValueCounter
 		if (target.Type <= 0 || target.Type >= Targets.All.Length)
 			target.Type = 0;
 
-		Icon.Generte(Targets.All[target.Type]);
+		Icon.Generate(Targets.All[target.Type]);
 	}
 
 	private void OnTargetChanged(object sender, System.EventArgs e)

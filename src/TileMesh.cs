@@ -34,7 +34,7 @@ public class TileMesh : MonoBehaviour
         set
         {
             _color = value;
-            // With no mesh yet, only the stored colour changes; Generte applies it later.
+            // With no mesh yet, only the stored colour changes; Generate applies it later.
             if (Mesh == null)
             {
                 return;
@@ -55,7 +55,7 @@ public class TileMesh : MonoBehaviour
     /// Rebuilds the board as Segments x Segments quads of side SegmentSize, centred on the origin;
     /// e.g. Segments 4, SegmentSize 2 gives radius 4, so corners run from -4 to 4.
     /// </summary>
-    public void Generte(bool[,] map)
+    public void Generate(bool[,] map)
     {
         // Any earlier mesh is destroyed first, so each call owns exactly one mesh and repeated
         // calls do not pile up mesh objects.
@@ -96,9 +96,9 @@ public class TileMesh : MonoBehaviour
 
         Mesh.SetUVs(0, uvs);
         var triangles = new List<int>(Segments * Segments * 6);
-        var vertext = 0;
+        var quad = 0;
         var index = 0;
-        while (vertext < Segments * Segments)
+        while (quad < Segments * Segments)
         {
             // Two triangles per quad, 0-2-3 and 0-3-1, giving the winding Unity treats as
             // front-facing towards the viewer.
@@ -108,13 +108,13 @@ public class TileMesh : MonoBehaviour
             triangles.Add(index);
             triangles.Add(index + 3);
             triangles.Add(index + 1);
-            ++vertext;
+            ++quad;
             index += 4;
         }
 
         Mesh.SetTriangles(triangles, 0);
         // Reassigning the colour writes one vertex colour per vertex of the new mesh; before
-        // Generte runs, the setter only stores the value.
+        // Generate runs, the setter only stores the value.
         Color = _color;
         Mesh.RecalculateBounds();
         Mesh.RecalculateNormals();

@@ -15,7 +15,7 @@ public class VideoAdsDialog : Dialog
   {
     base.Start();
 
-    VideoAdsButton.OnPressed += OnVideoButtonButtonPressed;
+    VideoAdsButton.OnPressed += OnVideoButtonPressed;
     CloseButton.OnPressed += OnCloseButtonPressed;
   }
 
@@ -23,10 +23,10 @@ public class VideoAdsDialog : Dialog
   /// Closes with POSITIVE only when the video was watched. Without a loaded video it closes with
   /// NEGATIVE at once.
   /// </summary>
-  private void OnVideoButtonButtonPressed(object sender, EventArgs e)
+  private void OnVideoButtonPressed(object sender, EventArgs e)
   {
     // show rewarded video
-    AdHelper.ShowRewaredVideo(res =>
+    AdHelper.ShowRewardedVideo(res =>
 		{
 			// trigger result
 			Close( res ? "POSITIVE" : "NEGATIVE" );

@@ -352,7 +352,7 @@ namespace Hive
                 }
 
                 string key = null;
-                object Value = null;
+                object value = null;
 
                 // A type byte outside the enum reaches the default branch and throws.
                 DataTypes dtype = (DataTypes)type;
@@ -367,44 +367,44 @@ namespace Hive
                             // in place.
                             if (!node.LoadFromStream(stream))
                                 return false;
-                            Value = node;
+                            value = node;
                         }
                         break;
 
                     case DataTypes.Boolean:
-                        Value = stream.ReadBoolean();
+                        value = stream.ReadBoolean();
                         break;
 
                     case DataTypes.Byte:
-                        Value = stream.ReadByte();
+                        value = stream.ReadByte();
                         break;
 
                     case DataTypes.Char:
-                        Value = stream.ReadChar();
+                        value = stream.ReadChar();
                         break;
 
                     case DataTypes.Int32:
-                        Value = stream.ReadInt32();
+                        value = stream.ReadInt32();
                         break;
 
                     case DataTypes.UInt32:
-                        Value = stream.ReadUInt32();
+                        value = stream.ReadUInt32();
                         break;
 
                     case DataTypes.Int64:
-                        Value = stream.ReadInt64();
+                        value = stream.ReadInt64();
                         break;
 
                     case DataTypes.UInt64:
-                        Value = stream.ReadUInt64();
+                        value = stream.ReadUInt64();
                         break;
 
                     case DataTypes.Float:
-                        Value = stream.ReadSingle();
+                        value = stream.ReadSingle();
                         break;
 
                     case DataTypes.String:
-                        Value = stream.ReadString();
+                        value = stream.ReadString();
                         break;
 
                     case DataTypes.Null:
@@ -415,11 +415,11 @@ namespace Hive
                 }
 
                 // Entries with an empty key or a Null value are read past but not kept.
-                if (key != null && key != "" && Value != null)
+                if (key != null && key != "" && value != null)
                 {
                     // Assignment by indexer lets a later duplicate key replace an earlier one, and
                     // merges with existing entries.
-                    this._entries[key] = new DataEntry(dtype, Value);
+                    this._entries[key] = new DataEntry(dtype, value);
                 }
             }
 
