@@ -303,7 +303,7 @@ public class Board : MonoBehaviour, IBinarySerializable
 
 		var subfigure = new Block[target.GetLength(0), target.GetLength(1)];
 		Block.ColorType? colorNorm = null;
-		var hl = new List<Cell>();
+		var matchedCells = new List<Cell>();
 
 		for (var k = 0; k < target.GetLength(1); k++)
 		{
@@ -322,15 +322,15 @@ public class Board : MonoBehaviour, IBinarySerializable
 					return null;
 				}
 				subfigure[l, k] = this[i + l, j + k].Content;
-				hl.Add(this[i + l, j + k]);
+				matchedCells.Add(this[i + l, j + k]);
 			}
 		}
 
 		// Blocks are detached only after the whole match succeeds, so a failed check leaves the
 		// board untouched.
-		for (var k = 0; k < hl.Count; k++)
+		for (var k = 0; k < matchedCells.Count; k++)
 		{
-			hl[k].Content = null;
+			matchedCells[k].Content = null;
 		}
 
 		var figure = new GameObject("TargetFound").AddComponent<Figure>();

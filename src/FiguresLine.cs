@@ -59,7 +59,7 @@ public class FiguresLine : MonoBehaviour, IBinarySerializable
 		}
 	}
 
-	BaseTween _rotationTween
+	BaseTween RotationTween
 	{
 		get
 		{
@@ -102,7 +102,7 @@ public class FiguresLine : MonoBehaviour, IBinarySerializable
 		if(!_activeRotation)
 		{
 			_activeRotation = true;
-			SkipButton.Content.RunTween(_rotationTween);
+			SkipButton.Content.RunTween(RotationTween);
 		}
 	}
 
